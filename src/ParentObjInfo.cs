@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ParentObjInfo : MonoBehaviour
+{
+    public int UUId = 0;
+}
