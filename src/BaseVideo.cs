@@ -55,13 +55,22 @@ public class BaseVideo : MonoBehaviour
     // 广告奖励
     public virtual void VideoRewarded()
     {
-        if (ShopPanel.Instance)
+        if (ShopPanel.Instance && ShopPanel.Instance.gameObject.activeInHierarchy)
         {
             ShopPanel.Instance.AdsIsFinish = true;
+        }
+        else if (StartUI.instance)
+        {
+            StartUI.instance.WatchVideoGift.AddNum();
         }
         if (WaitingUI.Instance && WaitingUI.Instance.IsChicken())
         {
             GameCache.GetInstance().IsReviveAdsFinished = true;
+        }
+        if (GameCache.GetInstance().IsGameOverDoubleClickUI)
+        {
+            GameCache.GetInstance().IsGameOverDoubleClickUI = false;
+            GameCache.GetInstance().IsDoubleReward = true;
         }
 
     }

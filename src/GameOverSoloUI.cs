@@ -21,6 +21,7 @@ public class GameOverSoloUI : MonoBehaviour
         SoundManage.GetInstance().PlayerSound(gameObject, "End");
         //添加点击事件
         ContinueBtn.onClick.AddListener(OnClickContinue);
+        DoubleRewardBtn.onClick.AddListener(OnDoubleRewardBtnClick);
         //设置吃食物信息
         float percentage = (float)PlayerManage.GetInstance().MainPlayer.EatTotale / (float)CreateGame.Instance.FoodTotale;
         PercentBar.fillAmount = percentage;

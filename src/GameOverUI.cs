@@ -25,6 +25,7 @@ public class GameOverUI : MonoBehaviour
         SoundManage.GetInstance().PlayerSound(gameObject, "End");
         //添加点击事件
         ContinueBtn.onClick.AddListener(OnClickContinue);
+        DoubleRewardBtn.onClick.AddListener(OnDoubleRewardBtnClick);
     }
     private void Start()
     {

@@ -26,7 +26,7 @@ public class MessageMgr : MonoBehaviour
     /// <summary>
     /// 创建带皮肤的信息框
     /// </summary>
-    public GameObject CreateMessageTextureUI(string title, string content, int[] skinId, bool isShowClose, UnityAction confirmAction = null)
+    public GameObject CreateMessageTextureUI(string title, string content, int[] skinId, bool isShowClose = false, UnityAction confirmAction = null)
     {
         GameObject msg = MessageTextureUI.CreateMessageTextureUI(title, content, skinId, isShowClose, this, confirmAction);
         messageUIList.Add(msg);

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using HSEngine.Payment;
-using HSEngine.Advertisements;
 using Firebase;
 
 public class StartUI : MonoBehaviour

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Core.Easing;
-using DG.Tweening.Core.Enums;
 
 namespace DG.Tweening
 {

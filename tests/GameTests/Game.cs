@@ -1,0 +1,86 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityPlayer;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game through the start, as a new run of the app: its own persistent folder, the
+/// game's statics as a fresh load of its scripts leaves them, then the loading screen.
+/// </summary>
+public sealed class Game
+{
+    static readonly Dictionary<FieldInfo, object> s_Statics = new Dictionary<FieldInfo, object>();
+    public readonly Host Host;
+    public readonly string Folder;
+
+    public Game(string folder = null, bool toStartScreen = true)
+    {
+        Folder = folder ?? Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Folder);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
+        Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", "7");
+        ResetStatics();
+        Host = Host.Boot();
+        if (toStartScreen)
+        {
+            Wait(6);
+        }
+    }
+
+    /// <summary>Puts the game's static fields back as a new load of its assembly has them.</summary>
+    static void ResetStatics()
+    {
+        if (s_Statics.Count == 0)
+        {
+            foreach (Type t in typeof(GameCache).Assembly.GetTypes())
+            {
+                if (t.ContainsGenericParameters) continue;
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsLiteral || f.IsInitOnly) continue;
+                    object v = f.GetValue(null);
+                    s_Statics[f] = v is IList list ? Activator.CreateInstance(v.GetType(), list) : v;
+                }
+            }
+        }
+        foreach (KeyValuePair<FieldInfo, object> s in s_Statics)
+        {
+            object v = s.Value is IList list ? Activator.CreateInstance(s.Value.GetType(), list) : s.Value;
+            s.Key.SetValue(null, v);
+        }
+    }
+
+    public void Wait(float seconds)
+    {
+        Host.Wait(seconds);
+    }
+
+    public string Run(string command)
+    {
+        StringWriter w = new StringWriter();
+        Host.Run(command, w);
+        return w.ToString();
+    }
+
+    public string Screen()
+    {
+        return Host.Screen();
+    }
+
+    public GameCacheInfo Progress
+    {
+        get { return GameAccountCahche.GetInstance().GameCacheInfo; }
+    }
+
+    /// <summary>The save file as the game wrote it.</summary>
+    public string SaveFile
+    {
+        get { return File.ReadAllText(Path.Combine(Folder, GameCache._Archive)); }
+    }
+}
