@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityPlayer;
 using Xunit;
 
@@ -61,6 +62,20 @@ public sealed class Game
         Host.Wait(seconds);
     }
 
+    /// <summary>Runs frames until the condition holds; false if it did not within the time.</summary>
+    public bool WaitUntil(Func<bool> condition, float maxSeconds)
+    {
+        for (float t = 0; t < maxSeconds; t += UnityEngine.Time.deltaTime)
+        {
+            if (condition())
+            {
+                return true;
+            }
+            Host.Wait(0);
+        }
+        return condition();
+    }
+
     public string Run(string command)
     {
         StringWriter w = new StringWriter();
@@ -82,5 +97,18 @@ public sealed class Game
     public string SaveFile
     {
         get { return File.ReadAllText(Path.Combine(Folder, GameCache._Archive)); }
+    }
+
+    /// <summary>The first group of pattern in the text of src/file (for strings the tests must not spell out).</summary>
+    public static string FromSource(string file, string pattern)
+    {
+        DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "src", "Assembly-CSharp.csproj")))
+        {
+            dir = dir.Parent;
+        }
+        Match m = Regex.Match(File.ReadAllText(Path.Combine(dir.FullName, "src", file)), pattern);
+        Assert.True(m.Success, pattern + " is not in src/" + file);
+        return m.Groups[1].Value;
     }
 }
