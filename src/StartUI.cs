@@ -548,7 +548,7 @@ public class StartUI : MonoBehaviour
             PlayerManage.Instance.ResetOtherPlayerSkin();
         }
             
-        GameAccountCahche.GetInstance().GameCacheInfo.Name = _PlayerName.text ;
+        GameAccountCahche.GetInstance().GameCacheInfo.Name = _PlayerName.text == string.Empty ? OldName : _PlayerName.text ;
         RandomMap();
     }
 

@@ -140,20 +140,22 @@ namespace UnityEngine
         internal static Vector3 s_Position;
         static Vector3 s_LastPosition;
         static Vector3 s_Delta;
+        static bool s_WasTouching;
         internal static KeyCode s_KeyDown;
         static KeyCode s_KeyThisFrame;
 
         internal static void Reset()
         {
-            s_Touching = false;
+            s_Touching = s_WasTouching = false;
             s_Position = s_LastPosition = s_Delta = Vector3.zero;
             s_KeyDown = s_KeyThisFrame = KeyCode.None;
         }
 
         internal static void BeginFrame()
         {
-            s_Delta = s_Touching ? s_Position - s_LastPosition : Vector3.zero;
+            s_Delta = s_Touching && s_WasTouching ? s_Position - s_LastPosition : Vector3.zero;
             s_LastPosition = s_Position;
+            s_WasTouching = s_Touching;
             s_KeyThisFrame = s_KeyDown;
             s_KeyDown = KeyCode.None;
         }
