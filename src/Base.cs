@@ -196,7 +196,7 @@ public sealed class Base
             }
         }
 
-        return json.ToString();
+        return json.ToJson();
     }
 
     public static long GetTimeStamp()

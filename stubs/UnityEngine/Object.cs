@@ -84,11 +84,7 @@ namespace UnityEngine
             {
                 return;
             }
-            if (go.transform.parent != null)
-            {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-                return;
-            }
+            // A kept child leaves its parent for the scene root when the parent is unloaded.
             go.m_DontDestroy = true;
         }
 

@@ -627,6 +627,12 @@ namespace UnityEngine
             {
                 if (!go.m_DontDestroy)
                 {
+                    List<GameObject> objs = new List<GameObject>();
+                    CollectTree(go, objs, false);
+                    foreach (GameObject kept in objs.FindAll(o => o.m_DontDestroy))
+                    {
+                        kept.transform.SetParent(null, true);
+                    }
                     DestroyNow(go);
                 }
             }
