@@ -39,10 +39,14 @@ public class NormalMatchTests
             Assert.Equal("Way", ground.transform.tag);
         }
 
+        game.Wait(2.5f);
+        Assert.InRange(WaitingUI.Instance.TimeScale.fillAmount, 0.01f, 0.99f);
         Assert.True(game.WaitUntil(() => GameUI.Instance, 6));
         Assert.True(game.WaitUntil(() => game.Screen().Contains("UI_Game(Clone)/Time  \"00:59\""), 0.1f));
         Assert.True(game.WaitUntil(() => Me._CurExp > 0, 5));
         Assert.Contains("UI_ExpTips(Clone)/Exp  \"+" + GameCache.GetInstance().ExpData[1].Exp + "\"", game.Screen());
+        game.Wait(0.6f);
+        Assert.DoesNotContain("UI_ExpTips(Clone)", game.Screen());
         float x = Me.transform.position.x;
         game.Run("drag 300 0 1");
         Assert.True(Me.transform.position.x > x + 3);
