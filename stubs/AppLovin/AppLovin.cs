@@ -28,11 +28,6 @@ public static class AppLovin
         });
     }
 
-    public static bool IsIncentInterstitialReady()
-    {
-        return s_Loaded;
-    }
-
     public static void ShowRewardedInterstitial()
     {
         if (!s_Loaded)

@@ -9,7 +9,6 @@ namespace UnityEngine
     public abstract class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         /// <summary>The local box (center, size) that the collider covers.</summary>
         internal abstract void LocalBox(out Vector3 center, out Vector3 size);
@@ -81,7 +80,6 @@ namespace UnityEngine
     {
         public float mass = 1f;
         public Vector3 velocity;
-        public bool isKinematic;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -101,7 +99,7 @@ namespace UnityEngine
 
         void IFrameStep.Step(float dt)
         {
-            if (!isKinematic && velocity != Vector3.zero)
+            if (velocity != Vector3.zero)
             {
                 transform.position += velocity * dt;
             }
@@ -249,11 +247,6 @@ namespace UnityEngine.AI
         public bool isStopped;
         bool m_HasPath;
         Vector3 m_Destination;
-
-        public bool hasPath
-        {
-            get { return m_HasPath; }
-        }
 
         public Vector3 destination
         {

@@ -18,7 +18,7 @@ namespace UnityEngine
             {
                 foreach (Camera c in Runtime.s_Cameras)
                 {
-                    if (!c.m_Destroyed && c.isActiveAndEnabled && c.CompareTag("MainCamera"))
+                    if (!c.m_Destroyed && c.isActiveAndEnabled && c.tag == "MainCamera")
                     {
                         return c;
                     }

@@ -404,11 +404,6 @@ namespace UnityEngine
             s_Invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(e => e.owner == (object)owner && e.method == method);
-        }
-
         // ---- destroy ----------------------------------------------------------------------------
 
         internal static void Destroy(Object obj, float t)

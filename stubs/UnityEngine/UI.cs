@@ -52,11 +52,6 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_Calls.Remove(call);
-        }
-
         /// <summary>Removes the listeners added by code; the persistent ones stay, as in Unity.</summary>
         public void RemoveAllListeners()
         {
