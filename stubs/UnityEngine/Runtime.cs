@@ -423,18 +423,9 @@ namespace UnityEngine
             }
             if (obj is GameObject go)
             {
+                Deactivate(go);
                 List<GameObject> objs = new List<GameObject>();
                 CollectTree(go, objs, false);
-                foreach (GameObject o in objs)
-                {
-                    foreach (Component c in o.m_Components.ToArray())
-                    {
-                        if (c is MonoBehaviour mb)
-                        {
-                            DisableComponent(mb);
-                        }
-                    }
-                }
                 foreach (GameObject o in objs)
                 {
                     foreach (Component c in o.m_Components.ToArray())
