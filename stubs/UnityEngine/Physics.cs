@@ -1,8 +1,11 @@
 // Stand-in for Unity's engine (UnityEngine.dll, UnityEngine.AI): colliders taken as world-space
-// boxes, overlap and ray queries with layer masks, rigid bodies moved by their velocity, and the
-// navigation agent, which walks straight to its destination.
+// boxes, overlap and ray queries with layer masks, rigid bodies moved by their velocity up to the
+// colliders of the layers they collide with, and the navigation agent, which walks straight to its
+// destination.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -97,12 +100,53 @@ namespace UnityEngine
             velocity = Vector3.zero;
         }
 
+        /// <summary>Moves by the velocity, axis by axis, stopping short of the colliders of the layers that
+        /// its own layer collides with; a collider it already overlaps it may leave, not enter further.</summary>
         void IFrameStep.Step(float dt)
         {
-            if (velocity != Vector3.zero)
+            if (velocity == Vector3.zero)
             {
-                transform.position += velocity * dt;
+                return;
             }
+            Vector3 move = velocity * dt;
+            Collider own = GetComponent<Collider>();
+            if (own == null || !own.enabled)
+            {
+                transform.position += move;
+                return;
+            }
+            const float eps = 1e-3f;
+            own.WorldBounds(out Vector3 min, out Vector3 max);
+            List<Collider> others = Physics.Live(Physics.s_Collisions[gameObject.layer]).FindAll(c => c.gameObject != gameObject);
+            for (int i = 0; i < 3; i++)
+            {
+                float d = move[i];
+                int j = (i + 1) % 3, k = (i + 2) % 3;
+                foreach (Collider c in others)
+                {
+                    c.WorldBounds(out Vector3 cmin, out Vector3 cmax);
+                    if (d == 0 || min[j] >= cmax[j] - eps || max[j] <= cmin[j] + eps || min[k] >= cmax[k] - eps || max[k] <= cmin[k] + eps)
+                    {
+                        continue;
+                    }
+                    if (max[i] <= cmin[i] + eps)
+                    {
+                        d = d > 0 ? Math.Min(d, Math.Max(0, cmin[i] - max[i])) : d;
+                    }
+                    else if (min[i] >= cmax[i] - eps)
+                    {
+                        d = d < 0 ? Math.Max(d, Math.Min(0, cmax[i] - min[i])) : d;
+                    }
+                    else if (d > 0 ? max[i] < cmax[i] && min[i] < cmin[i] : min[i] > cmin[i] && max[i] > cmax[i])
+                    {
+                        d = 0;
+                    }
+                }
+                move[i] = d;
+                min[i] += d;
+                max[i] += d;
+            }
+            transform.position += move;
         }
     }
 
@@ -135,15 +179,29 @@ namespace UnityEngine
         public const int AllLayers = ~0;
         public const int DefaultRaycastLayers = ~(1 << 2);
 
-        static IEnumerable<Collider> Live(int layerMask)
+        /// <summary>Per layer, the mask of the layers it collides with (ProjectSettings/DynamicsManager.json).</summary>
+        internal static readonly int[] s_Collisions = new int[32];
+
+        internal static void LoadCollisions(string file)
         {
-            foreach (Collider c in Runtime.s_Colliders.ToArray())
+            Array.Clear(s_Collisions, 0, s_Collisions.Length);
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
             {
-                if (c.enabled && !c.m_Destroyed && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0)
+                foreach (JsonProperty p in doc.RootElement.GetProperty("layerCollisions").EnumerateObject())
                 {
-                    yield return c;
+                    foreach (JsonElement other in p.Value.EnumerateArray())
+                    {
+                        int a = LayerMask.NameToLayer(p.Name), b = LayerMask.NameToLayer(other.GetString());
+                        s_Collisions[a] |= 1 << b;
+                        s_Collisions[b] |= 1 << a;
+                    }
                 }
             }
+        }
+
+        internal static List<Collider> Live(int layerMask)
+        {
+            return Runtime.s_Colliders.FindAll(c => c.enabled && !c.m_Destroyed && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0);
         }
 
         /// <summary>Colliders whose bounds meet the box; the orientation is taken as none.</summary>

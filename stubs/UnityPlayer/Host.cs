@@ -50,6 +50,7 @@ namespace UnityPlayer
             }
             Resources.s_Root = Path.Combine(app, "Resources");
             LayerMask.Load(Path.Combine(app, "ProjectSettings", "TagManager.json"));
+            Physics.LoadCollisions(Path.Combine(app, "ProjectSettings", "DynamicsManager.json"));
             using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(app, "ProjectSettings", "ProjectSettings.json"))))
             {
                 Application.s_Identifier = doc.RootElement.GetProperty("applicationIdentifier").GetString();

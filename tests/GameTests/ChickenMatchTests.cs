@@ -67,6 +67,8 @@ public class ChickenMatchTests
         Assert.False(prey.gameObject.activeSelf);
         Assert.Equal(0, feed.childCount);
 
+        // Back from the north wall, which the player has walked up to, so that it faces only the bots.
+        Me.transform.position = Vector3.zero;
         foreach (BasePlayer bot in Bots.Where(b => b.gameObject.activeSelf))
         {
             bot.transform.position = Me.transform.position + Me.transform.forward;

@@ -69,4 +69,15 @@ public class SoloMatchTests
         Assert.NotEqual(gold, end.StartImageList[2].transform.Find("star").GetComponent<Image>().color);
         Assert.Equal(99, game.Progress.maxSoloScore);
     }
+
+    [Fact]
+    public void APlayerWhoNeverTouchesTheScreenStaysInsideTheAirWallsUntilTheMatchEnds()
+    {
+        Game game = NormalMatchTests.StartMatch("StartSoloBtn");
+        Transform me = Me.transform;
+        int soloTime = GameCache.GetInstance().MapData[game.Progress.CurMapId].SoloTime;
+        Assert.True(game.WaitUntil(() => game.Screen().Contains("UI_GameEndSolo(Clone)"), soloTime + 5));
+        Assert.InRange(me.position.x, -60.5f, 60.5f);
+        Assert.InRange(me.position.z, -60.5f, 60.5f);
+    }
 }
