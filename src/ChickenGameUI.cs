@@ -167,10 +167,15 @@ public class ChickenGameUI : MonoBehaviour
                 break;
             }
         }
-        // The lower rank rows are hidden once fewer people remain than their place.
+        // The lower rank rows are hidden once fewer people remain than their place; a revive
+        // that brings three back shows the third row again.
         if (leftPeople < 3)
         {
             No3.gameObject.transform.parent.gameObject.SetActive(false);
+        }
+        else
+        {
+            No3.gameObject.transform.parent.gameObject.SetActive(true);
         }
         if (leftPeople < 2)
         {

@@ -59,7 +59,7 @@ public class LoadingUI:BaseUI
 		}
 		else
 		{
-			loadingTips.text=loadingTipsList[UnityEngine.Random.Range(1,loadingTipsList.Count)];
+			loadingTips.text=loadingTipsList[UnityEngine.Random.Range(0,loadingTipsList.Count)];
 		}
 
 		

@@ -266,12 +266,11 @@ public class ShopPanel : MonoBehaviour
         int achieveEffectNum = 0; //成就解锁
 
         // skinEffectInfo is indexed by UnlockType - 1, which assumes UnlockType values start at 1.
-        // The gift slots count NoAds plus Buy. The loop below, however, fills the gift section
-        // from Timer and NoAds, so these counts and the filled items can differ.
+        // The gift slots count Timer plus NoAds, the items the loop below fills the gift section from.
         randomEffectNum = CreateItemPrefab(type, randomParent, skinEffectInfo[(int)ConstData.UnlockType.DefaultUse - 1]);
         gradEffectNum = CreateItemPrefab(type, gradeParent, skinEffectInfo[(int)ConstData.UnlockType.Grad - 1]);
         AdsEffectNum = CreateItemPrefab(type, AdsParent, skinEffectInfo[(int)ConstData.UnlockType.LookAdvertising - 1]);
-        giftEffectNum = CreateItemPrefab(type, giftParent, skinEffectInfo[(int)ConstData.UnlockType.NoAds - 1] + skinEffectInfo[(int)ConstData.UnlockType.Buy - 1]);
+        giftEffectNum = CreateItemPrefab(type, giftParent, skinEffectInfo[(int)ConstData.UnlockType.NoAds - 1] + skinEffectInfo[(int)ConstData.UnlockType.Timer - 1]);
         achieveEffectNum = CreateItemPrefab(type, achieveParent, skinEffectInfo[(int)ConstData.UnlockType.KillCount - 1] + skinEffectInfo[(int)ConstData.UnlockType.GrossPts - 1] + skinEffectInfo[(int)ConstData.UnlockType.WinCount - 1]);
 
         int gradeIndex = 0;
@@ -542,12 +541,13 @@ public class ShopPanel : MonoBehaviour
     {
         newUnlockEffect.Clear();
         int allGrage = GameAccountCahche.GetInstance().GameCacheInfo.CurGradingExp;
+        bool isNoTail = GameAccountCahche.GetInstance().GameCacheInfo.CurTailEffect == 0;
 
         foreach (var item in GameCache.GetInstance().SkinData.Values)
         {
-            // When no tail is set yet (0), the default-use items are forced as current and owned.
+            // When no tail was set yet (0), the default-use items are forced as current and owned.
             // This applies to skins and tails alike, since both are keyed off the tail check.
-            if (GameAccountCahche.GetInstance().GameCacheInfo.CurTailEffect == 0 && item.UnlockType == (int)ConstData.UnlockType.DefaultUse)
+            if (isNoTail && item.UnlockType == (int)ConstData.UnlockType.DefaultUse)
             {
                 if (item.Type == (int)ConstData.SkinType.ModelSkin)
                 {
@@ -801,7 +801,7 @@ public class ShopPanel : MonoBehaviour
             isRandomSkin = false;
             GameAccountCahche.GetInstance().GameCacheInfo.isRandomSkin = false;
         }
-        if (skin.Model != GameAccountCahche.GetInstance().GameCacheInfo.CurModelID)
+        if (skin.Model != GameAccountCahche.GetInstance().GameCacheInfo.CurModelID || skin.Model != curModelID)
         {
             GameAccountCahche.GetInstance().GameCacheInfo.CurModelID = skin.Model;
             Destroy(roleObj.transform.Find("Skin/Character").gameObject);

@@ -63,7 +63,7 @@ public class ShowDebug : MonoBehaviour {
         text.text = string.Empty;
 		//　テキストにセット
 		for (int i = 0; i < names.Count; i++) {
-			text.text += names [i] + ":" + messages [i];
+			text.text += names [i] + ":" + messages [i] + "\n";
 		}
 	}
     ///デバッグメッセージとその名前を追加

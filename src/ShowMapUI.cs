@@ -153,8 +153,7 @@ public class ShowMapUI : MonoBehaviour
         {
             selectBorder.SetActive(true);
             selectCheck.SetActive(true);
-            // The current map cannot be reselected, but a later branch may make the button
-            // interactable again for a locked map.
+            // The current map cannot be reselected.
             selectBtn.interactable = false;
         }
         else
@@ -198,7 +197,7 @@ public class ShowMapUI : MonoBehaviour
             // unlocked in UpdateUIByUnlockType is already in the list by now.
             if (!GameAccountCahche.GetInstance().GameCacheInfo.CanUseMapList.Contains(index))
             {
-                selectBtn.interactable = true;
+                selectBtn.interactable = false;
                 mapLock.gameObject.SetActive(true);
                 lockMask.gameObject.SetActive(true);
             }

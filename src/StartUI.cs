@@ -581,10 +581,10 @@ public class StartUI : MonoBehaviour
                 GameCache.GetInstance().UseMapNum.Add(item.Key,0);
             }
         }
-        int curMap = Random.Range(1, GameCache.GetInstance().MapData.Count);
+        int curMap = Random.Range(1, GameCache.GetInstance().MapData.Count + 1);
         while (GameCache.GetInstance().UseMapNum[curMap] >= 2)
         {
-            curMap = Random.Range(1, GameCache.GetInstance().MapData.Count);
+            curMap = Random.Range(1, GameCache.GetInstance().MapData.Count + 1);
         }
   
         for (int i = 1; i <=  GameCache.GetInstance().UseMapNum.Count; i++)

@@ -8,7 +8,7 @@ public class MapAndFpsTests
     const string Picker = "Canvas/Panel/ShowMapUI/";
 
     [Fact]
-    public void TheMapPickerPagesAroundAndChoosingAMapLoadsItsScene()
+    public void TheMapPickerPagesAroundAndALockedMapCannotBeChosen()
     {
         Game game = new Game();
         Assert.DoesNotContain(Picker, game.Screen());
@@ -40,17 +40,16 @@ public class MapAndFpsTests
         Assert.Contains(Picker + "MapName  \"" + GameCache.GetInstance().MapData[2].Name + "\"", second);
         Assert.DoesNotContain(Picker + "SelectCheck", second);
         Assert.DoesNotContain(Picker + "TimeUnlock", second);
+        Assert.Contains(Picker + "Lock/Text", second);
+        Assert.Contains(Picker + "SelectBtn  [button, not clickable]", second);
         game.Run("click SelectBtn");
-        Assert.Equal(2, game.Progress.CurMapId);
         game.Wait(4);
-        Assert.Equal("Game2", SceneManager.GetActiveScene().name);
-        Assert.NotNull(UnityEngine.GameObject.Find("Map2(Clone)"));
-        Assert.Null(UnityEngine.GameObject.Find("Map1(Clone)"));
-        Assert.Contains("UI_StartUI/Other/Bottom/StartBtn", game.Screen());
+        Assert.Equal(1, game.Progress.CurMapId);
+        Assert.Equal("Game1", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
-    public void ATimeLockedMapKeepsItsCountdownAcrossLaunchesAndUnlocksForGoodOnceItPasses()
+    public void ATimeLockedMapKeepsItsCountdownAcrossLaunchesUnlocksForGoodOnceItPassesAndLoadsWhenChosen()
     {
         Game game = new Game();
         game.Run("click MapBtn");
@@ -81,6 +80,14 @@ public class MapAndFpsTests
         next.Run("click RightBtn");
         Assert.DoesNotContain(Picker + "Lock/Text", next.Screen());
         Assert.Equal(new[] { 1, 3 }, progress.CanUseMapList);
+
+        next.Run("click SelectBtn");
+        Assert.Equal(3, progress.CurMapId);
+        next.Wait(4);
+        Assert.Equal("Game3", SceneManager.GetActiveScene().name);
+        Assert.NotNull(UnityEngine.GameObject.Find("Map3(Clone)"));
+        Assert.Null(UnityEngine.GameObject.Find("Map1(Clone)"));
+        Assert.Contains("UI_StartUI/Other/Bottom/StartBtn", next.Screen());
     }
 
     [Fact]

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -67,6 +69,24 @@ public class NormalMatchTests
     }
 
     [Fact]
+    public void ANormalStartPicksAnyMapButNotTheSameOneThreeTimesRunning()
+    {
+        Game game = new Game();
+        MethodInfo randomMap = typeof(StartUI).GetMethod("RandomMap", BindingFlags.NonPublic | BindingFlags.Instance);
+        List<int> maps = new List<int>();
+        for (int i = 0; i < 40; i++)
+        {
+            randomMap.Invoke(StartUI.instance, null);
+            maps.Add(game.Progress.CurMapId);
+        }
+        Assert.Equal(GameCache.GetInstance().MapData.Keys.OrderBy(k => k), maps.Distinct().OrderBy(k => k));
+        for (int i = 2; i < maps.Count; i++)
+        {
+            Assert.False(maps[i] == maps[i - 1] && maps[i] == maps[i - 2]);
+        }
+    }
+
+    [Fact]
     public void GrowingPastARoleRangeMakesThePlayerBiggerWidensTheCameraAndSaysSizeUp()
     {
         Game game = StartMatch("StartBtn");
@@ -98,7 +118,7 @@ public class NormalMatchTests
         Assert.Contains(firstKillTip + " +" + GameCache.GetInstance().RoleData[1].EatenExp, game.Screen());
         game.Wait(5.1f);
         Assert.True(bot.gameObject.activeSelf);
-        Assert.Contains("Kill/num  \"1\"", game.Screen());
+        Assert.Contains("Kill/num  \"" + Me.EatPlayerNum + "\"", game.Screen());
     }
 
     [Fact]

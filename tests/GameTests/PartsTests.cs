@@ -335,7 +335,7 @@ public class PartsTests
 
         debug.IsShow = true;
         string shown = game.Screen();
-        Assert.Contains("Canvas/Panel/DebugView(Clone)/Content  \"fps:60mode:Normal\"", shown);
+        Assert.Contains("Canvas/Panel/DebugView(Clone)/Content  \"fps:60\\nmode:Normal\\n\"", shown);
         Assert.Contains("Canvas/Panel/DebugBtn(Clone)  [button]", shown);
 
         Assert.Equal(string.Empty, game.Run("click DebugBtn(Clone)"));
@@ -344,7 +344,7 @@ public class PartsTests
         ShowDebug.Add("exp", "10");
         debug.IsShow = true;
         shown = game.Screen();
-        Assert.Contains("Canvas/Panel/DebugView(Clone)/Content  \"fps:60mode:Normalexp:10\"", shown);
+        Assert.Contains("Canvas/Panel/DebugView(Clone)/Content  \"fps:60\\nmode:Normal\\nexp:10\\n\"", shown);
         Assert.Single(shown.Split('\n'), l => l.StartsWith("Canvas/Panel/DebugBtn(Clone)"));
 
         debug.IsShow = false;

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using Firebase.Analytics;
 using UnityEngine;
 using Xunit;
@@ -78,6 +81,29 @@ public class ShopAndGiftTests
         Do(game, "pause");
         Assert.Contains("\"CurSkin\":1,", game.SaveFile);
         Assert.Contains("\"isRandomSkin\":false", game.SaveFile);
+    }
+
+    [Fact]
+    public void TheShopBuildsFromTheSkinTableWhateverItsOrderAndHowManyTimedGiftsItHolds()
+    {
+        // A downloaded skin table that lists the tails first and gives away the shop's skin (12) as a timed gift.
+        JsonArray rows = (JsonArray)JsonNode.Parse(Game.FromSource("StreamingAssets/LocalData/Config/Skin.json", "(?s)(.*)"));
+        JsonNode[] tailsFirst = rows.OrderByDescending(r => (int)r["Type"]).ToArray();
+        rows.Clear();
+        foreach (JsonNode row in tailsFirst)
+        {
+            rows.Add(row);
+        }
+        tailsFirst.Single(r => (int)r["id"] == 12)["UnlockType"] = (int)ConstData.UnlockType.Timer;
+        string folder = Path.Combine(Path.GetTempPath(), "gametest-download-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(folder, "LocalData", "Config"));
+        File.WriteAllText(Path.Combine(folder, "LocalData", "Config", "Skin.json"), rows.ToJsonString());
+
+        Game game = new Game(folder);
+        Do(game, "click SkinBtn");
+        Assert.Contains(Item("Gift", 3) + "/Desc/Text  \"" + GameCache.GetInstance().SkinData[12].Desc + "\"", game.Screen());
+        Assert.Contains(2, game.Progress.SkinList);
+        Assert.Contains(13, game.Progress.TailEffectList);
     }
 
     [Fact]

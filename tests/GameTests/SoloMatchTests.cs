@@ -52,7 +52,7 @@ public class SoloMatchTests
     }
 
     [Fact]
-    public void TheResultPaysTheHighestStarReachedAndKeepsOnlyABetterBestScore()
+    public void TheResultPaysTheHighestStarReachedKeepsOnlyABetterBestScoreAndDoublesTheReward()
     {
         Game game = NormalMatchTests.StartMatch("StartSoloBtn");
         SoloAwardsData second = GameCache.GetInstance().SoloAwardsData.Values.Where(a => a.MapId == game.Progress.CurMapId).ElementAt(1);
@@ -68,6 +68,14 @@ public class SoloMatchTests
         Assert.Equal(gold, end.StartImageList[1].transform.Find("star").GetComponent<Image>().color);
         Assert.NotEqual(gold, end.StartImageList[2].transform.Find("star").GetComponent<Image>().color);
         Assert.Equal(99, game.Progress.maxSoloScore);
+
+        game.Wait(0.1f);
+        Assert.Equal("", game.Run("click DoubleRewardBtn"));
+        int doubled = second.GradesNum * GameCache.GetInstance().MultipleTimes;
+        Assert.Equal(second.GradesNum + doubled, game.Progress.CurGradingExp);
+        Assert.True(game.WaitUntil(() => StartUI.instance, 6));
+        game.Wait(0.1f);
+        Assert.Contains("Message2  \"+" + doubled + "\"", game.Screen());
     }
 
     [Fact]
