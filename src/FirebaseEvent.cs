@@ -291,10 +291,9 @@ public class FirebaseEvent
     private static void AppsFlyer_ChangeMap(string mapID)
     {
         Dictionary<string, string> eventValue = new Dictionary<string, string>();
-        // The map id is sent under event name and key "SetName", the same ones AppsFlyer_SetName
-        // uses.
-        eventValue.Add("SetName", mapID);
-        AppsFlyer.trackRichEvent("SetName", eventValue);
+        // The map id is sent as the value.
+        eventValue.Add("ChangeMap", mapID);
+        AppsFlyer.trackRichEvent("ChangeMap", eventValue);
     }
     private static void AppsFlyer_StartEvent()
     {

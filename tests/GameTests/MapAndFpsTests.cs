@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -42,6 +43,7 @@ public class MapAndFpsTests
         Assert.DoesNotContain(Picker + "TimeUnlock", second);
         game.Run("click SelectBtn");
         Assert.Equal(2, game.Progress.CurMapId);
+        Assert.Equal("ChangeMap ChangeMap=2", AppsFlyer.s_Events.Last());
         game.Wait(4);
         Assert.Equal("Game2", SceneManager.GetActiveScene().name);
         Assert.NotNull(UnityEngine.GameObject.Find("Map2(Clone)"));
