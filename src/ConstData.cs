@@ -253,9 +253,9 @@ public class ConstData
     /// <summary> 分割为3D坐标轴数据（逗号分割） </summary>
     public static Vector3 Str2Vector3(string str)
     {
-        // Needs at least three comma-separated numbers; any extras are ignored, and parsing
-        // follows the current culture.
+        // Needs at least three comma-separated numbers; any extras are ignored, and the decimal
+        // point is '.' whatever the device's culture.
         string[] str3 = str.Split(',');
-        return new Vector3(float.Parse(str3[0]), float.Parse(str3[1]), float.Parse(str3[2]));
+        return new Vector3(float.Parse(str3[0], CultureInfo.InvariantCulture), float.Parse(str3[1], CultureInfo.InvariantCulture), float.Parse(str3[2], CultureInfo.InvariantCulture));
     }
 }

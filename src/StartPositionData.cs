@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -46,17 +47,17 @@ public class StartPositionData
     private List<string> SpeedUpList = new List<string>();
 
     /// <summary>
-    /// Splits "x,y,z", so "1.5,2,0" gives (1.5, 2, 0). Single.Parse follows the current culture,
-    /// and fewer than three parts throws IndexOutOfRangeException.
+    /// Splits "x,y,z", so "1.5,2,0" gives (1.5, 2, 0) whatever the device's culture, and fewer
+    /// than three parts throws IndexOutOfRangeException.
     /// </summary>
     public Vector3 GetCameraPosition()
     {
         if (this.cameraPosition == Vector3.zero)
         {
             string[] tempArray = this.CameraPosition.Split(new char[] {','});
-            float x = Single.Parse(tempArray[0]);
-            float y = Single.Parse(tempArray[1]);
-            float z = Single.Parse(tempArray[2]);
+            float x = Single.Parse(tempArray[0], CultureInfo.InvariantCulture);
+            float y = Single.Parse(tempArray[1], CultureInfo.InvariantCulture);
+            float z = Single.Parse(tempArray[2], CultureInfo.InvariantCulture);
 
             this.cameraPosition = new Vector3(x, y, z);
         }
@@ -72,9 +73,9 @@ public class StartPositionData
         if (this.cameraRotation == Vector3.zero)
         {
             string[] tempArray = this.CameraRotation.Split(new char[] { ',' });
-            float x = Single.Parse(tempArray[0]);
-            float y = Single.Parse(tempArray[1]);
-            float z = Single.Parse(tempArray[2]);
+            float x = Single.Parse(tempArray[0], CultureInfo.InvariantCulture);
+            float y = Single.Parse(tempArray[1], CultureInfo.InvariantCulture);
+            float z = Single.Parse(tempArray[2], CultureInfo.InvariantCulture);
 
             this.cameraRotation = new Vector3(x, y, z);
         }
@@ -90,9 +91,9 @@ public class StartPositionData
         if (this.playerPos == Vector3.zero)
         {
             string[] tempArray = this.RolePosition.Split(new char[] { ',' });
-            float x = Single.Parse(tempArray[0]);
-            float y = Single.Parse(tempArray[1]);
-            float z = Single.Parse(tempArray[2]);
+            float x = Single.Parse(tempArray[0], CultureInfo.InvariantCulture);
+            float y = Single.Parse(tempArray[1], CultureInfo.InvariantCulture);
+            float z = Single.Parse(tempArray[2], CultureInfo.InvariantCulture);
 
             this.playerPos = new Vector3(x, y, z);
         }
@@ -108,9 +109,9 @@ public class StartPositionData
         if (this.lightRotation == Vector3.zero)
         {
             string[] tempArray = this.LightRotation.Split(new char[] { ',' });
-            float x = Single.Parse(tempArray[0]);
-            float y = Single.Parse(tempArray[1]);
-            float z = Single.Parse(tempArray[2]);
+            float x = Single.Parse(tempArray[0], CultureInfo.InvariantCulture);
+            float y = Single.Parse(tempArray[1], CultureInfo.InvariantCulture);
+            float z = Single.Parse(tempArray[2], CultureInfo.InvariantCulture);
 
             this.lightRotation = new Vector3(x, y, z);
         }
@@ -126,9 +127,9 @@ public class StartPositionData
         if (this.cameraEndPosition == Vector3.zero)
         {
             string[] tempArray = this.CameraEndPosition.Split(new char[] { ',' });
-            float x = Single.Parse(tempArray[0]);
-            float y = Single.Parse(tempArray[1]);
-            float z = Single.Parse(tempArray[2]);
+            float x = Single.Parse(tempArray[0], CultureInfo.InvariantCulture);
+            float y = Single.Parse(tempArray[1], CultureInfo.InvariantCulture);
+            float z = Single.Parse(tempArray[2], CultureInfo.InvariantCulture);
 
             this.cameraEndPosition = new Vector3(x, y, z);
         }

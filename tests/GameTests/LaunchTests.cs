@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class LaunchTests
@@ -34,5 +36,27 @@ public class LaunchTests
         Assert.Equal(2, GameCache.GetInstance().NameData.Count);
         Assert.Equal("Only", GameCache.GetInstance().NameData[1].FirstName);
         Assert.Contains(GameCache.GetInstance().TipsData.Values, t => t.Type == 1);
+    }
+
+    [Fact]
+    public void UnderACommaDecimalCultureTheTablesFractionalCoordinatesKeepTheirPoint()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Game game = new Game();
+            game.Run("click StartBtn");
+            Assert.True(game.WaitUntil(() => WaitingUI.Instance, 10));
+            Player me = PlayerManage.Instance.MainPlayer;
+            Assert.Equal(0.01, me.transform.position.z, 3);
+            Vector3 reborn = me.GetRandomPosition();
+            Assert.InRange(reborn.x, -60.5f, 60.5f);
+            Assert.InRange(reborn.z, -60.5f, 60.5f);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
