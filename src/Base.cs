@@ -108,11 +108,16 @@ public sealed class Base
     public static T XmlToObjectWithFileName<T>(string fileName)
     {
         FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite);
-        XmlSerializer xz = new XmlSerializer(typeof(T));
-        T t = (T)xz.Deserialize(fs);
-        fs.Close();
-        fs.Dispose();
-        return t;
+        try
+        {
+            XmlSerializer xz = new XmlSerializer(typeof(T));
+            return (T)xz.Deserialize(fs);
+        }
+        finally
+        {
+            fs.Close();
+            fs.Dispose();
+        }
     }
 
     public static T XmlToObjectWithXmlData<T>(byte[] buf)

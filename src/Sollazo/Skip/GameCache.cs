@@ -225,6 +225,7 @@ public class GameCache : MonoBehaviour {
                 D.Log("加载本地数据 [ " + fileName + " ] 完成");
             }
             catch (Exception ex) {
+                url.Dispose();
                 D.Log("数据表[" + fileName + "]id未小写或不包含该字段");
                 D.LogError(path + "\t" + ex.ToString());
             }
@@ -652,7 +653,7 @@ public class LoadSystemFile : HS.Base.HS_SingletonGameObject<LoadSystemFile> {
             D.Log(path);
             // Runs on a worker thread, so it must not touch Unity objects; the root path is joined
             // with no separator, unlike the streaming path.
-            string context = File.OpenText(path).ReadToEnd();
+            string context = File.ReadAllText(path);
             JsonData jsonData = JsonMapper.ToObject(context);
             for (int i = 0, l = jsonData.Count; i < l; i++) {
                 object newObj = Activator.CreateInstance(item.type);
