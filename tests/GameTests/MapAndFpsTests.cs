@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -83,6 +84,7 @@ public class MapAndFpsTests
 
         next.Run("click SelectBtn");
         Assert.Equal(3, progress.CurMapId);
+        Assert.Equal("ChangeMap ChangeMap=3", AppsFlyer.s_Events.Last());
         next.Wait(4);
         Assert.Equal("Game3", SceneManager.GetActiveScene().name);
         Assert.NotNull(UnityEngine.GameObject.Find("Map3(Clone)"));
