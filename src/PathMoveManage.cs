@@ -78,8 +78,20 @@ public class PathMoveManage : MonoBehaviour
         for (int i = 0; i < CreateGame.Instance.CurMapData.GetPathList().Count; i++)
         {
             var pathData = GameCache.GetInstance().FoodPathData[CreateGame.Instance.CurMapData.GetPathList()[i]];
-            var pathRoot = transform.Find(pathData.Resource).gameObject;
-            Destroy(pathRoot);
+            var pathTra = transform.Find(pathData.Resource);
+            if (pathTra)
+            {
+                Destroy(pathTra.gameObject);
+            }
+        }
+        for (int i = 0; i < CheckPathMoveList.Count; i++)
+        {
+            for (int j = 0; j < CheckPathMoveList[i].TargetList.Count; j++)
+            {
+                // Switched off at once, so that a food count taken in this frame leaves it out.
+                CheckPathMoveList[i].TargetList[j].SetActive(false);
+                Destroy(CheckPathMoveList[i].TargetList[j]);
+            }
         }
         CheckPathMoveList.Clear();
     }

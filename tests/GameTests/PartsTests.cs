@@ -474,6 +474,24 @@ public class PartsTests
         Assert.Equal(path.MaxMount, copies().Count);
     }
 
+    [Fact]
+    public void RemovePathFoodTakesTheCopiesWithTheFoodAndCanBeCalledAgain()
+    {
+        Game game = new Game();
+        FoodPathData path = GameCache.GetInstance().FoodPathData[CreateGame.Instance.CurMapData.GetPathList()[0]];
+        Transform parent = MapPart(path.Resource).parent;
+        game.Wait(path.Time * 2);
+        Assert.True(parent.childCount > 1);
+
+        PathMoveManage.Instance.RemovePathFood();
+        game.Wait(0.02f);
+        Assert.Equal(0, parent.childCount);
+
+        PathMoveManage.Instance.RemovePathFood();
+        game.Wait(path.Time * 2);
+        Assert.Equal(0, parent.childCount);
+    }
+
     // ---- the AI kinds -------------------------------------------------------------------------
 
     static OtherPlayer Bot(ConstData.AIType kind)
