@@ -29,10 +29,16 @@ public class AchievementAI : BaseAI
     {
         newTarget = CheckPlayer();
         if (newTarget != null)
+        {
+            isRandom = false;
             return newTarget;
+        }
         newTarget = CheckFood();
         if (newTarget != null)
+        {
+            isRandom = false;
             return newTarget;
+        }
         newTarget = GetRandomPoint();
         isRandom = true;
         return newTarget;

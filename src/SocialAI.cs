@@ -26,10 +26,16 @@ public class SocialAI : BaseAI
     {
         newTarget = CheckPlayer();
         if (newTarget != null)
+        {
+            isRandom = false;
             return newTarget;
+        }
         newTarget = CheckFood();
         if (newTarget != null)
+        {
+            isRandom = false;
             return newTarget;
+        }
         newTarget = GetRandomPoint();
         isRandom = true;
         return newTarget;

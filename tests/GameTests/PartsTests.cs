@@ -546,6 +546,23 @@ public class PartsTests
         Assert.Same(MapPart("ExplorePosition"), point.parent);
     }
 
+    [Theory]
+    [InlineData(ConstData.AIType.Social)]
+    [InlineData(ConstData.AIType.Achievement)]
+    public void AnAIOnItsWayToAnExplorePointTurnsToFoodThatComesInRange(ConstData.AIType kind)
+    {
+        Game game = NormalMatchTests.StartMatch("StartBtn");
+        BaseAI ai = Bot(kind).GetComponent<BaseAI>();
+        ai.transform.position = Field;
+        game.Wait(0.1f);
+        Assert.Same(MapPart("ExplorePosition"), ai.target.parent);
+
+        Transform food = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Model/Cube"))).transform;
+        food.position = ai.transform.position + new Vector3(4, 0.5f, 0);
+        game.Wait(0.02f);
+        Assert.Same(food, ai.target);
+    }
+
     [Fact]
     public void HuntingAIGivesUpAPlayerItHasFollowedForItsFollowRadius()
     {
