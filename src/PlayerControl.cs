@@ -156,7 +156,7 @@ public class PlayerControl : MonoBehaviour
                     float YPosSpeedUp = 1;
                     // The 0.1 rise keeps the ray start above the floor so it does not begin inside
                     // the walk surface.
-                    if (Physics.Raycast(CheckPos, -Vector3.up, out hit, LayerMask.GetMask("WalkArea")))
+                    if (Physics.Raycast(CheckPos, -Vector3.up, out hit, Mathf.Infinity, LayerMask.GetMask("WalkArea")))
                     {
                         if (hit.transform.gameObject.tag == "Way")
                         {

@@ -67,6 +67,19 @@ public class NormalMatchTests
     }
 
     [Fact]
+    public void AFlatThingOnTheRoadDoesNotHideTheRoadUnderThePlayer()
+    {
+        Game game = StartMatch("StartBtn");
+        GameObject mat = new GameObject("Mat");
+        mat.layer = LayerMask.NameToLayer("Food");
+        mat.AddComponent<BoxCollider>().size = new Vector3(30, 0.02f, 30);
+        mat.transform.position = Me.transform.position + new Vector3(0, 0.01f, 0);
+        float z = Me.transform.position.z;
+        game.Run("drag 0 300 1");
+        Assert.InRange(Me.transform.position.z - z, PlayerControl.Instance.speed * 1.5f, PlayerControl.Instance.speed * 1.7f);
+    }
+
+    [Fact]
     public void GrowingPastARoleRangeMakesThePlayerBiggerWidensTheCameraAndSaysSizeUp()
     {
         Game game = StartMatch("StartBtn");
