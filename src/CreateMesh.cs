@@ -19,7 +19,7 @@ public class CreateMesh : MonoBehaviour
         for (int i = 0; i < meshFilters.Length; i++)
         {
             combine[i].mesh = meshFilters[i].sharedMesh;
-            combine[i].transform = meshFilters[i].transform.localToWorldMatrix;
+            combine[i].transform = transform.worldToLocalMatrix * meshFilters[i].transform.localToWorldMatrix;
         }
         Mesh mesh = new Mesh();
         mesh.name = "tCombineMesh";

@@ -167,6 +167,17 @@ namespace UnityEngine
             }
         }
 
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get
+            {
+                Vector3 s = new Vector3(Div(1, m_LocalScale.x), Div(1, m_LocalScale.y), Div(1, m_LocalScale.z));
+                Matrix4x4 local = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, s) * Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(m_LocalRotation), Vector3.one)
+                    * Matrix4x4.TRS(-m_LocalPosition, Quaternion.identity, Vector3.one);
+                return m_Parent == null ? local : local * m_Parent.worldToLocalMatrix;
+            }
+        }
+
         public Vector3 position
         {
             get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }

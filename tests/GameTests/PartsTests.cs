@@ -314,6 +314,28 @@ public class PartsTests
         Assert.Null(lone.GetComponent<MeshFilter>());
     }
 
+    [Fact]
+    public void CreateMeshKeepsTheChildrensMeshesWhereTheyAreUnderAMovedRoot()
+    {
+        Game game = new Game();
+        GameObject root = new GameObject("City");
+        root.transform.position = new Vector3(5, 0, -3);
+        root.transform.rotation = Quaternion.Euler(0, 90, 0);
+        root.transform.localScale = new Vector3(2, 2, 2);
+        root.AddComponent<CreateMesh>();
+        GameObject part = new GameObject("Part");
+        part.transform.SetParent(root.transform);
+        part.transform.localPosition = new Vector3(1, 0, 2);
+        part.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up } };
+
+        game.Wait(0.02f);
+
+        Vector3[] vertices = root.GetComponent<MeshFilter>().sharedMesh.vertices;
+        Assert.Equal(2, vertices.Length);
+        Near(part.transform.TransformPoint(Vector3.zero), root.transform.TransformPoint(vertices[0]));
+        Near(part.transform.TransformPoint(Vector3.up), root.transform.TransformPoint(vertices[1]));
+    }
+
     // ---- ShowDebug ----------------------------------------------------------------------------
 
     [Fact]
