@@ -9,11 +9,11 @@ public class CreateMesh : MonoBehaviour
         {
             return;
         }
+        MeshFilter[] meshFilters = transform.GetComponentsInChildren<MeshFilter>();
         if (!transform.GetComponent<MeshFilter>())
         {
             transform.gameObject.AddComponent<MeshFilter>();
         }
-        MeshFilter[] meshFilters = transform.GetComponentsInChildren<MeshFilter>();
         CombineInstance[] combine = new CombineInstance[meshFilters.Length];
 
         for (int i = 0; i < meshFilters.Length; i++)

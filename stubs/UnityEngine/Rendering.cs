@@ -83,16 +83,20 @@ namespace UnityEngine
     {
         public Vector3[] vertices = new Vector3[0];
 
-        /// <summary>Joins the parts' vertices, each moved by its transform.</summary>
+        /// <summary>Joins the parts' vertices, each moved by its transform; a part with no mesh is reported, as Unity does, and left out.</summary>
         public void CombineMeshes(CombineInstance[] combine)
         {
             List<Vector3> all = new List<Vector3>();
-            foreach (CombineInstance part in combine)
+            for (int i = 0; i < combine.Length; i++)
             {
-                if (part.mesh == null) continue;
-                foreach (Vector3 v in part.mesh.vertices)
+                if (combine[i].mesh == null)
                 {
-                    all.Add(part.transform.MultiplyPoint(v));
+                    Debug.LogError("Combine mesh instance " + i + " is null.");
+                    continue;
+                }
+                foreach (Vector3 v in combine[i].mesh.vertices)
+                {
+                    all.Add(combine[i].transform.MultiplyPoint(v));
                 }
             }
             vertices = all.ToArray();

@@ -315,7 +315,7 @@ public class PartsTests
     }
 
     [Fact]
-    public void CreateMeshKeepsTheChildrensMeshesWhereTheyAreUnderAMovedRoot()
+    public void CreateMeshKeepsTheChildrensMeshesWhereTheyAreUnderAMovedRootAndCombinesNoEmptyPart()
     {
         Game game = new Game();
         GameObject root = new GameObject("City");
@@ -328,8 +328,19 @@ public class PartsTests
         part.transform.localPosition = new Vector3(1, 0, 2);
         part.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up } };
 
-        game.Wait(0.02f);
+        StringWriter log = new StringWriter();
+        TextWriter console = UnityEngine.Debug.s_Out;
+        UnityEngine.Debug.s_Out = log;
+        try
+        {
+            game.Wait(0.02f);
+        }
+        finally
+        {
+            UnityEngine.Debug.s_Out = console;
+        }
 
+        Assert.DoesNotContain("[Error]", log.ToString());
         Vector3[] vertices = root.GetComponent<MeshFilter>().sharedMesh.vertices;
         Assert.Equal(2, vertices.Length);
         Near(part.transform.TransformPoint(Vector3.zero), root.transform.TransformPoint(vertices[0]));
