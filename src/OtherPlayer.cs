@@ -183,15 +183,15 @@ public class OtherPlayer : BasePlayer
         switch (UnityEngine.Random.Range(0, 3))
         {
             case 0:
-                // Random.Range with ints excludes the upper bound and starts at 1, so
-                // NameData[count] is never picked.
-                _CurName = GameCache.GetInstance().NameData[UnityEngine.Random.Range(1, count)].FirstName;
+                // Random.Range with ints excludes the upper bound, so count + 1 lets the 1-based
+                // NameData[count] be picked.
+                _CurName = GameCache.GetInstance().NameData[UnityEngine.Random.Range(1, count + 1)].FirstName;
                 break;
             case 1:
-                _CurName = GameCache.GetInstance().NameData[UnityEngine.Random.Range(1, count)].LastName;
+                _CurName = GameCache.GetInstance().NameData[UnityEngine.Random.Range(1, count + 1)].LastName;
                 break;
             case 2:
-                int value = UnityEngine.Random.Range(1, count);
+                int value = UnityEngine.Random.Range(1, count + 1);
                 _CurName = GameCache.GetInstance().NameData[value].FirstName + GameCache.GetInstance().NameData[value].LastName;
                 break;
         } 
@@ -214,6 +214,10 @@ public class OtherPlayer : BasePlayer
         // 生成对象，生成出来的对象初始位置在屏幕正中，需要在之后重新进行位置设置
 
         obj = Instantiate(Resources.Load(modelData.Resouce)) as GameObject;
+        if (!obj.GetComponent<CapsuleCollider>())
+        {
+            D.LogError("预制体" + modelData.Name + "没有挂CapsuleCollider路径是 = " + modelData.Resouce);
+        }
         // The capsule radius sets the clearance check, and the position is chosen before Init
         // runs.
         GetBotPosition(obj.GetComponent<CapsuleCollider>());
@@ -221,11 +225,6 @@ public class OtherPlayer : BasePlayer
         // Random.Range(0, 359) with ints gives 0 to 358 degrees.
         obj.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 359), 0);
         index++;
-
-        if (!obj.GetComponent<CapsuleCollider>())
-        {
-            D.LogError("预制体" + modelData.Name + "没有挂CapsuleCollider路径是 = " + modelData.Resouce);
-        }
 
         otherPlayer = obj.AddComponent<OtherPlayer>();
         obj.AddComponent<UnityEngine.AI.NavMeshAgent>();        //寻路组件
@@ -274,11 +273,11 @@ public class OtherPlayer : BasePlayer
             Vector3 tempPos = new Vector3(x, birthpos.y + 200, z);
 
             Ray ray = new Ray(tempPos, -Vector3.up);
-            raylist = Physics.RaycastAll(ray, 1000).ToList();
+            raylist = Physics.RaycastAll(ray, 1000).OrderBy(hit => hit.distance).ToList();
 
             if (raylist.Count > 0)
             {
-                // The first entry of RaycastAll is assumed to be the topmost hit.
+                // Sorted by distance, so the first entry is the topmost hit.
                 var firstray = raylist[0];
                 // A spot is accepted only on ground tagged "Way" with no Player-layer collider
                 // within three capsule radii of the hit point.
