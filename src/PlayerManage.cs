@@ -123,9 +123,9 @@ public class PlayerManage : MonoBehaviour
                     curIndex = count[UnityEngine.Random.Range(0, count.Count)];
                 }
                 count.Remove(curIndex);
-                // Range with ints excludes the upper bound, so the model returned by
-                // GetLastModelId is never chosen.
-                int model = UnityEngine.Random.Range(ConstData.RoleStartID, GetLastModelId());
+                // Range with ints excludes the upper bound, so one past GetLastModelId lets the
+                // last model be chosen.
+                int model = UnityEngine.Random.Range(ConstData.RoleStartID, GetLastModelId() + 1);
 
                 OtherPlayerList.Add(OtherPlayer.CreateOtherPlayer(GameCache.GetInstance().ModelData[model], GetBotAIData(temp, GameCache.GetInstance().GradeData[GameAccountCahche.GetInstance().GameCacheInfo.CurGrading]), nameColors[curIndex]));
 
@@ -370,9 +370,8 @@ public class PlayerManage : MonoBehaviour
         List<int> RandomList = GetSkinsWithoutPlayerSkin();
         foreach (var item in OtherPlayerList)
         {
-            // Range with ints excludes its upper bound, so Count - 1 never picks the last skin; a
-            // list of one or zero skins always gives index 0 or fails.
-            item.SetModelAppearance((new List<int>() { RandomList[UnityEngine.Random.Range(0, RandomList.Count - 1)] }));
+            // Range with ints excludes its upper bound, so Count picks any skin of the list.
+            item.SetModelAppearance((new List<int>() { RandomList[UnityEngine.Random.Range(0, RandomList.Count)] }));
         }
     }
 
