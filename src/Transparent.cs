@@ -34,7 +34,7 @@ public class Transparent : MonoBehaviour
         // The ray starts 2 units lower but its direction is taken from the unlowered position.
         pos.y = pos.y - 2;
         Ray ray = new Ray(pos, (Camera.main.transform.position - transform.position).normalized);
-        list = Physics.RaycastAll(ray, 1000, WhatLayer).ToList();
+        list = Physics.RaycastAll(ray, (Camera.main.transform.position - transform.position).magnitude, WhatLayer).ToList();
         if (list.Count > 0)
         {
             for (int i = 0; i < list.Count; i++)
