@@ -108,6 +108,7 @@ public class BasePlayer : MonoBehaviour
     private void OnDisable()
     {
         Destroy(NameObj);
+        Destroy(tempNameUI);
         NameObj = null;
     }
 
