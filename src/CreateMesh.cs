@@ -9,17 +9,17 @@ public class CreateMesh : MonoBehaviour
         {
             return;
         }
+        MeshFilter[] meshFilters = transform.GetComponentsInChildren<MeshFilter>();
         if (!transform.GetComponent<MeshFilter>())
         {
             transform.gameObject.AddComponent<MeshFilter>();
         }
-        MeshFilter[] meshFilters = transform.GetComponentsInChildren<MeshFilter>();
         CombineInstance[] combine = new CombineInstance[meshFilters.Length];
 
         for (int i = 0; i < meshFilters.Length; i++)
         {
             combine[i].mesh = meshFilters[i].sharedMesh;
-            combine[i].transform = meshFilters[i].transform.localToWorldMatrix;
+            combine[i].transform = transform.worldToLocalMatrix * meshFilters[i].transform.localToWorldMatrix;
         }
         Mesh mesh = new Mesh();
         mesh.name = "tCombineMesh";

@@ -314,6 +314,39 @@ public class PartsTests
         Assert.Null(lone.GetComponent<MeshFilter>());
     }
 
+    [Fact]
+    public void CreateMeshKeepsTheChildrensMeshesWhereTheyAreUnderAMovedRootAndCombinesNoEmptyPart()
+    {
+        Game game = new Game();
+        GameObject root = new GameObject("City");
+        root.transform.position = new Vector3(5, 0, -3);
+        root.transform.rotation = Quaternion.Euler(0, 90, 0);
+        root.transform.localScale = new Vector3(2, 2, 2);
+        root.AddComponent<CreateMesh>();
+        GameObject part = new GameObject("Part");
+        part.transform.SetParent(root.transform);
+        part.transform.localPosition = new Vector3(1, 0, 2);
+        part.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up } };
+
+        StringWriter log = new StringWriter();
+        TextWriter console = UnityEngine.Debug.s_Out;
+        UnityEngine.Debug.s_Out = log;
+        try
+        {
+            game.Wait(0.02f);
+        }
+        finally
+        {
+            UnityEngine.Debug.s_Out = console;
+        }
+
+        Assert.DoesNotContain("[Error]", log.ToString());
+        Vector3[] vertices = root.GetComponent<MeshFilter>().sharedMesh.vertices;
+        Assert.Equal(2, vertices.Length);
+        Near(part.transform.TransformPoint(Vector3.zero), root.transform.TransformPoint(vertices[0]));
+        Near(part.transform.TransformPoint(Vector3.up), root.transform.TransformPoint(vertices[1]));
+    }
+
     // ---- ShowDebug ----------------------------------------------------------------------------
 
     [Fact]
@@ -474,6 +507,24 @@ public class PartsTests
         Assert.Equal(path.MaxMount, copies().Count);
     }
 
+    [Fact]
+    public void RemovePathFoodTakesTheCopiesWithTheFoodAndCanBeCalledAgain()
+    {
+        Game game = new Game();
+        FoodPathData path = GameCache.GetInstance().FoodPathData[CreateGame.Instance.CurMapData.GetPathList()[0]];
+        Transform parent = MapPart(path.Resource).parent;
+        game.Wait(path.Time * 2);
+        Assert.True(parent.childCount > 1);
+
+        PathMoveManage.Instance.RemovePathFood();
+        game.Wait(0.02f);
+        Assert.Equal(0, parent.childCount);
+
+        PathMoveManage.Instance.RemovePathFood();
+        game.Wait(path.Time * 2);
+        Assert.Equal(0, parent.childCount);
+    }
+
     // ---- the AI kinds -------------------------------------------------------------------------
 
     static OtherPlayer Bot(ConstData.AIType kind)
@@ -526,6 +577,23 @@ public class PartsTests
         food.position = Field + new Vector3(-30, 0.5f, 0);
         Transform point = CheckTarget(ai);
         Assert.Same(MapPart("ExplorePosition"), point.parent);
+    }
+
+    [Theory]
+    [InlineData(ConstData.AIType.Social)]
+    [InlineData(ConstData.AIType.Achievement)]
+    public void AnAIOnItsWayToAnExplorePointTurnsToFoodThatComesInRange(ConstData.AIType kind)
+    {
+        Game game = NormalMatchTests.StartMatch("StartBtn");
+        BaseAI ai = Bot(kind).GetComponent<BaseAI>();
+        ai.transform.position = Field;
+        game.Wait(0.1f);
+        Assert.Same(MapPart("ExplorePosition"), ai.target.parent);
+
+        Transform food = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Model/Cube"))).transform;
+        food.position = ai.transform.position + new Vector3(4, 0.5f, 0);
+        game.Wait(0.02f);
+        Assert.Same(food, ai.target);
     }
 
     [Fact]
