@@ -328,19 +328,8 @@ public class PartsTests
         part.transform.localPosition = new Vector3(1, 0, 2);
         part.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up } };
 
-        StringWriter log = new StringWriter();
-        TextWriter console = UnityEngine.Debug.s_Out;
-        UnityEngine.Debug.s_Out = log;
-        try
-        {
-            game.Wait(0.02f);
-        }
-        finally
-        {
-            UnityEngine.Debug.s_Out = console;
-        }
-
-        Assert.DoesNotContain("[Error]", log.ToString());
+        game.Wait(0.02f);
+        Assert.DoesNotContain(MyDebug.names, line => line.StartsWith("<color=#A90404FF>"));
         Vector3[] vertices = root.GetComponent<MeshFilter>().sharedMesh.vertices;
         Assert.Equal(2, vertices.Length);
         Near(part.transform.TransformPoint(Vector3.zero), root.transform.TransformPoint(vertices[0]));

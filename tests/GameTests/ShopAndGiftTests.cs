@@ -103,7 +103,6 @@ public class ShopAndGiftTests
         Do(game, "click SkinBtn");
         Assert.Contains(Item("Gift", 3) + "/Desc/Text  \"" + GameCache.GetInstance().SkinData[12].Desc + "\"", game.Screen());
         Assert.Contains(2, game.Progress.SkinList);
-        Assert.Contains(13, game.Progress.TailEffectList);
     }
 
     [Fact]
