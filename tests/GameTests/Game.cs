@@ -1,9 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Threading;
 using UnityPlayer;
 using Xunit;
 
@@ -27,6 +29,7 @@ public sealed class Game
         Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", "7");
         ResetStatics();
         Host = Host.Boot();
+        LetTheLoaderFinish();
         if (toStartScreen)
         {
             Wait(6);
@@ -54,6 +57,24 @@ public sealed class Game
         {
             object v = s.Value is IList list ? Activator.CreateInstance(s.Value.GetType(), list) : s.Value;
             s.Key.SetValue(null, v);
+        }
+    }
+
+    /// <summary>
+    /// Lets the game's own table loader finish before the loading screen's game time runs on: frames
+    /// run until the bundled tables are in, then the worker thread that reads the tables placed in the
+    /// download folder gets up to a minute of real time, however busy the machine.
+    /// </summary>
+    void LetTheLoaderFinish()
+    {
+        string downloads = Path.Combine(Folder, "LocalData", "Config");
+        int downloaded = Directory.Exists(downloads) ? Directory.GetFiles(downloads, "*.json").Length : 0;
+        GameCache cache = GameCache.GetInstance();
+        WaitUntil(() => LoadSystemFile.GetInstance().Index >= cache.maxIdx - downloaded, 1);
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!cache.IsFinshLoadConfig() && watch.Elapsed.TotalSeconds < 60)
+        {
+            Thread.Sleep(10);
         }
     }
 
