@@ -15,7 +15,7 @@ public class GameModesUI : MonoBehaviour
         // ModeList is ordered like ConstData.GameMode.
         ModeList[(int)CreateGame.GameMode].GetComponent<Image>().sprite = Resources.Load("UI/UI_GameM_btn_" + ((int)CreateGame.GameMode) + "_1", typeof(Sprite)) as Sprite;
         ModeList[(int)CreateGame.GameMode].GetComponent<Image>().SetNativeSize();
-        // The "new" badge is shown until mode 2 has been picked once.
+        // The "new" badge is shown until Chicken has been picked once.
         if (!GameAccountCahche.GetInstance().GameCacheInfo.IsShowModeNew)
         {
             NewObj.SetActive(true);
@@ -49,9 +49,9 @@ public class GameModesUI : MonoBehaviour
                 // the enum.
                 CreateGame.GameMode = (ConstData.GameMode)i;
                 StartUI.instance.SetStartSkin();
-                // Choosing mode 2 clears the "new" badge and records that it was seen, so the
+                // Choosing Chicken clears the "new" badge and records that it was seen, so the
                 // badge stays hidden later.
-                if (i == 2)
+                if (i == (int)ConstData.GameMode.Chicken)
                 {
                     NewObj.SetActive(false);
                     GameAccountCahche.GetInstance().GameCacheInfo.IsShowModeNew = true;

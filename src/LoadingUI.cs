@@ -83,7 +83,7 @@ public class LoadingUI:BaseUI
 		{
 			foreach (var item in GameCache.GetInstance().TipsData.Values)
 			{
-				if(item.Type==1)
+				if(item.Type==(int)ConstData.TipsTextType.LoadText)
 				{
 					loadingTipsList.Add(item.Desc);
 				}

@@ -28,11 +28,11 @@ public class Player : BasePlayer
     public int EatTotale;
     private void Awake()
     {
-        // Only tips of Type 2 are kill-streak messages; their order sets which message goes with
+        // Only Kill tips are kill-streak messages; their order sets which message goes with
         // the first, second, and later kills.
         foreach (TipsData VARIABLE in GameCache.GetInstance().TipsData.Values)
         {
-            if (VARIABLE.Type == 2)
+            if (VARIABLE.Type == (int)ConstData.TipsTextType.Kill)
             {
                 KillTipsList.Add(VARIABLE.Desc);
             }
@@ -72,17 +72,17 @@ public class Player : BasePlayer
         {
             SkinData data = GameCache.GetInstance().SkinData[i+1];
             IsExistID.Add(data.id);
-            // UnlockType 5 marks the default item per slot; if several match, the last one read
+            // DefaultUse marks the default item per slot; if several match, the last one read
             // wins, and if none match the slot keeps -1.
-            if (data.Type == 1 && data.UnlockType == 5)
+            if (data.Type == (int)ConstData.SkinType.ModelSkin && data.UnlockType == (int)ConstData.UnlockType.DefaultUse)
             {
                 DefaliutSkinID = data.id;
             }
-            else if (data.Type == 2 && data.UnlockType == 5)
+            else if (data.Type == (int)ConstData.SkinType.Tail && data.UnlockType == (int)ConstData.UnlockType.DefaultUse)
             {
                 DefaliutTrainID = data.id;
             }
-            else if (data.Type == 3 && data.UnlockType == 5)
+            else if (data.Type == (int)ConstData.SkinType.Mouth && data.UnlockType == (int)ConstData.UnlockType.DefaultUse)
             {
                 DefaliutComposeID = data.id;
             }

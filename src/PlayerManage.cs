@@ -380,7 +380,7 @@ public class PlayerManage : MonoBehaviour
         List<int> rt = new List<int>();
         foreach (var item in GameCache.GetInstance().SkinData.Values)
         {
-            if (item.Type == 1 && item.id != GameAccountCahche.GetInstance().GameCacheInfo.CurSkin)
+            if (item.Type == (int)ConstData.SkinType.ModelSkin && item.id != GameAccountCahche.GetInstance().GameCacheInfo.CurSkin)
             {
                 rt.Add(item.id);
             }

@@ -101,22 +101,22 @@ public class ShopItem : MonoBehaviour, IPointerClickHandler
         watchAds.onClick.RemoveAllListeners();
         switch (skinData.UnlockType)
         {
-            // Types 1 to 5 all show the plain price.
-            case 1: case 2: case 3: case 4: case 5:
+            // Gold to DefaultUse all show the plain price.
+            case (int)ConstData.UnlockType.Gold: case (int)ConstData.UnlockType.Grad: case (int)ConstData.UnlockType.Buy: case (int)ConstData.UnlockType.Achievement: case (int)ConstData.UnlockType.DefaultUse:
                 this.desc.transform.parent.gameObject.SetActive(false);
                 pricePar.SetActive(true);
                 watchAds.gameObject.SetActive(false);
                 priceTxt.text = price.ToString();
                 break;
-            // Types 6 and 8 show only the caller's text on an orange panel. The icon is hidden and
+            // Timer and NoAds show only the caller's text on an orange panel. The icon is hidden and
             // the text's left offset is 0, so it fills the panel.
-            case 6: case 8:
+            case (int)ConstData.UnlockType.Timer: case (int)ConstData.UnlockType.NoAds:
                 this.desc.transform.parent.GetComponent<Image>().color = ConstData.HexToColor("FFA800FF");
                 this.desc.GetComponent<RectTransform>().offsetMin = new Vector2(0,0);
                 this.desc.transform.parent.Find("Image").gameObject.SetActive(false);
                 SetItemDesc(desc);
                 break;
-            case 7:
+            case (int)ConstData.UnlockType.LookAdvertising:
                 pricePar.SetActive(false);
                 this.desc.transform.parent.gameObject.SetActive(false);
                 watchAds.gameObject.SetActive(true);
@@ -126,17 +126,17 @@ public class ShopItem : MonoBehaviour, IPointerClickHandler
                 watchAds.GetComponentInChildren<Text>().text = GameAccountCahche.GetInstance().GameCacheInfo.GetTimeUnlockEffectInfo(skinData.id).needWatchAdsCount + " Ads Left";
                 watchAds.onClick.AddListener(WatchAdsBtnClick);
                 break;
-            case 9:
+            case (int)ConstData.UnlockType.KillCount:
                 // Progress reads as current/goal, with the goal taken from price, e.g. 12/50
                 // kills.
                 SetAchieveItem("Store_icon_kill",string.Format("{0}/{1}", GameAccountCahche.GetInstance().GameCacheInfo.killPlayerCount.ToString(), price.ToString()));
                 break;
-            case 10:
+            case (int)ConstData.UnlockType.GrossPts:
                 // Both numbers go through the k format, e.g. 12500 points of a 50000 goal shows
                 // "12k/50k".
                 SetAchieveItem("Store_icon_Pts",string.Format("{0}/{1}", SetNumToKStyle(GameAccountCahche.GetInstance().GameCacheInfo.grossPts), SetNumToKStyle(price)));
                 break;
-            case 11:
+            case (int)ConstData.UnlockType.WinCount:
                 SetAchieveItem("Store_icon_win",string.Format("{0}/{1}", GameAccountCahche.GetInstance().GameCacheInfo.winCount.ToString(), price.ToString()));
                 break;
         }

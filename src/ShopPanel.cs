@@ -109,7 +109,7 @@ public class ShopPanel : MonoBehaviour
         skin.transform.localScale = Vector3.one;
         Destroy(skin.GetComponent<Rigidbody>());
         Destroy(skin.GetComponent<CapsuleCollider>());
-        Destroy(skin.transform.Find("Character/EatBox").gameObject);
+        Destroy(skin.transform.Find(ConstData.EatArea).gameObject);
         var hair = skin.transform.Find(ConstData.ModelSkin).gameObject;   
         hair.layer = LayerMask.NameToLayer("UI");
     }
@@ -144,7 +144,7 @@ public class ShopPanel : MonoBehaviour
         //兼容
         for (int i = 0; i < GameAccountCahche.GetInstance().GameCacheInfo.SkinList.Count; i++)
         {
-            if(GameCache.GetInstance().SkinData[GameAccountCahche.GetInstance().GameCacheInfo.SkinList[i]].Type == 2)
+            if(GameCache.GetInstance().SkinData[GameAccountCahche.GetInstance().GameCacheInfo.SkinList[i]].Type == (int)ConstData.SkinType.Tail)
             {
                 GameAccountCahche.GetInstance().GameCacheInfo.TailEffectList.Add(GameAccountCahche.GetInstance().GameCacheInfo.SkinList[i]);
                 GameAccountCahche.GetInstance().GameCacheInfo.SkinList.RemoveAt(i);

@@ -81,7 +81,7 @@ public class ShowMapUI : MonoBehaviour
             // A time-unlocked map gets its deadline only the first time it is seen, counted from
             // now plus UnlockNum seconds. Later opens reuse the stored finishTime, so the
             // countdown is not restarted.
-            if (item.Value.UnlockType == 1 && !GameAccountCahche.GetInstance().GameCacheInfo.IsHaveTimeUnlockMap(item.Key))
+            if (item.Value.UnlockType == (int)UnlockType.Time && !GameAccountCahche.GetInstance().GameCacheInfo.IsHaveTimeUnlockMap(item.Key))
             {
                 GameAccountCahche.GetInstance().GameCacheInfo.TimeUnlockMapList.Add(new GameCacheInfo.TimeUnlockMapInfo()
                 {

@@ -183,7 +183,7 @@ public class StartUI : MonoBehaviour
             noAds = new List<int>();
             foreach (var item in GameCache.GetInstance().SkinData.Values)
             {
-                if (item.UnlockType != 8)
+                if (item.UnlockType != (int)ConstData.UnlockType.NoAds)
                 {
                     continue;
                 }
@@ -402,8 +402,8 @@ public class StartUI : MonoBehaviour
         player.transform.localScale = Vector3.one;
         Destroy(player.GetComponent<Rigidbody>());
         Destroy(player.GetComponent<CapsuleCollider>());
-        Destroy(player.transform.Find("Character/LabelSign").gameObject);
-        Destroy(player.transform.Find("Character/EatBox").gameObject);
+        Destroy(player.transform.Find(ConstData.LabelSign).gameObject);
+        Destroy(player.transform.Find(ConstData.EatArea).gameObject);
     }
 
     void Update()
@@ -418,11 +418,11 @@ public class StartUI : MonoBehaviour
             {
                 foreach (var item in GameCache.GetInstance().SkinData)
                 {
-                    if (item.Value.Type == 1 && !GameAccountCahche.GetInstance().GameCacheInfo.SkinList.Contains(item.Key))
+                    if (item.Value.Type == (int)ConstData.SkinType.ModelSkin && !GameAccountCahche.GetInstance().GameCacheInfo.SkinList.Contains(item.Key))
                     {
                         GameAccountCahche.GetInstance().GameCacheInfo.SkinList.Add(item.Key);
                     }
-                    else if (item.Value.Type == 2 && !GameAccountCahche.GetInstance().GameCacheInfo.TailEffectList.Contains(item.Key))
+                    else if (item.Value.Type == (int)ConstData.SkinType.Tail && !GameAccountCahche.GetInstance().GameCacheInfo.TailEffectList.Contains(item.Key))
                     {
                         GameAccountCahche.GetInstance().GameCacheInfo.TailEffectList.Add(item.Key);
                     }

@@ -45,7 +45,7 @@ public class WatchVideoUI : MonoBehaviour
        
         foreach (SkinData data in GameCache.GetInstance().SkinData.Values)
         {
-            if (data.UnlockType == 7)
+            if (data.UnlockType == (int)ConstData.UnlockType.LookAdvertising)
             {
                 skinDataList.Add(data);
                 if (!GameAccountCahche.GetInstance().GameCacheInfo.SkinList.Contains(data.id))
