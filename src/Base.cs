@@ -84,9 +84,7 @@ public sealed class Base
     public static string DownLoadReadPath(string _name = "", bool isAddHeadInfo = true)
     {
         //是否添加头文件路径
-        string _protocol1 = isAddHeadInfo ? Base.s_protocol : string.Empty;
-        string _downlLoadWritePath = DownLoadWritePath(_name);
-        return _protocol1 + _downlLoadWritePath;
+        return (isAddHeadInfo ? s_protocol : string.Empty) + DownLoadWritePath(_name);
     }
 
     public static void ObjectToXml<T>(string fileName, T obj)

@@ -244,22 +244,21 @@ public class BasePlayer : MonoBehaviour
             }
             NameColor =  ConstData.HexToColor(HexColro);
 
-            float tempsum = 0;
-            tempsum = Mathf.Max(NameColor.r, NameColor.g);
-            tempsum = Mathf.Max(tempsum, NameColor.b);
+            float maxChannel = Mathf.Max(NameColor.r, NameColor.g);
+            maxChannel = Mathf.Max(maxChannel, NameColor.b);
 
             // Only the strongest channel is lowered, by ColorOffset out of 255; with r = 1.0 and
             // offset 30, r becomes 225 / 255 ≈ 0.88. When channels tie, red is checked first, then
             // green.
-            if(tempsum == NameColor.r)
+            if(maxChannel == NameColor.r)
             {
                 NameColor.r = (NameColor.r * 255 - ColorOffset) / 255;
             }
-            else if(tempsum == NameColor.g)
+            else if(maxChannel == NameColor.g)
             {
                 NameColor.g = (NameColor.g * 255 - ColorOffset) / 255;
             }
-            else if(tempsum == NameColor.b)
+            else if(maxChannel == NameColor.b)
             {
                 NameColor.b = (NameColor.b * 255 - ColorOffset) / 255;
             }

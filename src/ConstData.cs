@@ -205,8 +205,7 @@ public class ConstData
         // the canvas must have a worldCamera; z comes from the canvas's own anchored position.
         Vector3 screenPos = Camera.main.WorldToScreenPoint(worldGo.position);
         Vector3 worldPos = canvas.worldCamera.ScreenToWorldPoint(screenPos);
-        Vector3 uiPos = new Vector3(worldPos.x, worldPos.y, canvas.GetComponent<RectTransform>().anchoredPosition3D.z);
-        return uiPos;
+        return new Vector3(worldPos.x, worldPos.y, canvas.GetComponent<RectTransform>().anchoredPosition3D.z);
     }
 
     /// <summary> 多重概率来随机 </summary>

@@ -128,7 +128,7 @@ public class Google_InApp_billing : MonoBehaviour
         List<int> skinIdList = new List<int>();
         foreach (var item in GameCache.GetInstance().SkinData.Values)
         {
-            if (item.UnlockType != (int)ConstData.UnlockType.NoAds)
+            if (item.UnlockType != 8)
             {
                 continue;
             }

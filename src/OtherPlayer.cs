@@ -53,7 +53,7 @@ public class OtherPlayer : BasePlayer
         {
             // The position marker is made in Start, after Init has set the random name and colour
             // it shows.
-            MarkObj = Instantiate(Resources.Load<GameObject>("Prefab/UI_EnemyMark")) as GameObject;
+            MarkObj = Instantiate(Resources.Load<GameObject>("Prefab/UI_EnemyMark"));
 
             MarkObj.GetComponent<PlayerPosMarkUI>().SetTarget = gameObject;
 
@@ -208,7 +208,6 @@ public class OtherPlayer : BasePlayer
     {
         OtherPlayer otherPlayer = null;
         GameObject obj = null;
-        Vector3 value = Vector3.zero;
 
 
         // 生成对象，生成出来的对象初始位置在屏幕正中，需要在之后重新进行位置设置
@@ -268,12 +267,11 @@ public class OtherPlayer : BasePlayer
             float x = UnityEngine.Random.Range(radius.x, maxradius.x);
             float z = UnityEngine.Random.Range(radius.y, maxradius.y);
 
-            List<RaycastHit> raylist = new List<RaycastHit>();
             //发射ray射线 检查是否碰到地板
             Vector3 tempPos = new Vector3(x, birthpos.y + 200, z);
 
             Ray ray = new Ray(tempPos, -Vector3.up);
-            raylist = Physics.RaycastAll(ray, 1000).OrderBy(hit => hit.distance).ToList();
+            List<RaycastHit> raylist = Physics.RaycastAll(ray, 1000).OrderBy(hit => hit.distance).ToList();
 
             if (raylist.Count > 0)
             {
@@ -283,9 +281,7 @@ public class OtherPlayer : BasePlayer
                 // within three capsule radii of the hit point.
                 if (firstray.transform.gameObject.tag == "Way" && !Physics.CheckSphere(firstray.point, capsule.radius * 3, LayerMask.GetMask("Player")))
                 {
-                    Vector3 v3 = Vector3.zero;
-                    v3 = new Vector3(x, firstray.point.y, z);
-                    positionBot = v3;
+                    positionBot = new Vector3(x, firstray.point.y, z);
                     return;
                 }
             }

@@ -26,7 +26,7 @@ public class CheckPathMove
             if (CreateTime >= CreateIntervalTime)
             {
                 CreateTime = 0;
-                GameObject newGo = (GameObject)GameObject.Instantiate(Target);
+                GameObject newGo = GameObject.Instantiate(Target);
                 newGo.transform.SetParent(Target.transform.parent);
                 newGo.SetActive(true);
                 TargetList.Add(newGo);

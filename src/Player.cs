@@ -276,8 +276,7 @@ public class Player : BasePlayer
                         {
                             if (_CurLevel > temp._CurLevel)
                             {
-                                int exp = GameCache.GetInstance().RoleData[temp._CurLevel].EatenExp;
-                                EatOrPush(isEatObj, exp,false);
+                                EatOrPush(isEatObj, GameCache.GetInstance().RoleData[temp._CurLevel].EatenExp, false);
                             }
                             else
                             {
@@ -411,9 +410,8 @@ public class Player : BasePlayer
         for (int i = 0; i < ColliderList.Count; i++)  // 检查碰撞盒子的遍历
         {
             GameObject go = ColliderList[i];
-            Vector3 Size = Vector3.one;   // 一比一倍初始化
             //PlayerScale x盒子scale
-            Size = new Vector3(transform.localScale.x * go.transform.localScale.x, transform.localScale.y * go.transform.localScale.y, transform.localScale.z * go.transform.localScale.z);
+            Vector3 Size = new Vector3(transform.localScale.x * go.transform.localScale.x, transform.localScale.y * go.transform.localScale.y, transform.localScale.z * go.transform.localScale.z);
 
             // Rotated with the player, not the box, so box children must not carry their own
             // rotation.

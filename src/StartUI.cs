@@ -236,8 +236,7 @@ public class StartUI : MonoBehaviour
             }
             if (GameAccountCahche.GetInstance().GameCacheInfo.isWin && GameAccountCahche.GetInstance().GameCacheInfo.winCount == 2)
             {
-                GameObject obj;
-                obj = MessageMgr.Instance.CreateRateUs();
+                GameObject obj = MessageMgr.Instance.CreateRateUs();
                 obj.transform.Find("BackMask/Btn_yes").GetComponent<Button>().onClick.AddListener(() =>
                 {
                     if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.OSXEditor)

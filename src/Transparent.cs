@@ -29,12 +29,11 @@ public class Transparent : MonoBehaviour
         {
             Debug.DrawLine(transform.position, Camera.main.transform.position, Color.red);
         }
-        List<RaycastHit> list = new List<RaycastHit>();
         Vector3 pos = transform.position;
         // The ray starts 2 units lower but its direction is taken from the unlowered position.
         pos.y = pos.y - 2;
         Ray ray = new Ray(pos, (Camera.main.transform.position - transform.position).normalized);
-        list = Physics.RaycastAll(ray, (Camera.main.transform.position - transform.position).magnitude, WhatLayer).ToList();
+        List<RaycastHit> list = Physics.RaycastAll(ray, (Camera.main.transform.position - transform.position).magnitude, WhatLayer).ToList();
         if (list.Count > 0)
         {
             for (int i = 0; i < list.Count; i++)
@@ -44,8 +43,7 @@ public class Transparent : MonoBehaviour
                 // is not faded again over its own swapped materials.
                 if (rayHit.transform.gameObject.tag == "Building" && !OriginalMaterialDic.ContainsKey(rayHit.transform.gameObject))
                 {
-                    List<Material> oldmate = new List<Material>();
-                    oldmate = rayHit.transform.GetComponent<MeshRenderer>().materials.ToList();
+                    List<Material> oldmate = rayHit.transform.GetComponent<MeshRenderer>().materials.ToList();
                     Material[] m = rayHit.transform.GetComponent<MeshRenderer>().materials;
                     for (int j = 0; j < m.Length; j++)
                     {

@@ -33,8 +33,7 @@ public class GameCache : MonoBehaviour {
         public IDictionary handle;
         public Type type;
         public LocalDataInitItem(string _url, IDictionary _handle, Type _type) {
-            string suffix = ".json";
-            url = _url + suffix;
+            url = _url + ".json";
             handle = _handle;
             type = _type;
         }
@@ -161,8 +160,7 @@ public class GameCache : MonoBehaviour {
             // A table found under the download root is read from disk on a worker thread; any
             // other table falls back to the copy bundled in streaming assets.
             string path = root + "/" + item.url;
-            bool have = File.Exists(path);
-            if (!have) {
+            if (!File.Exists(path)) {
                 streamAssets.Add(item);
             } else {
                 if (localFile == null) {
@@ -250,7 +248,7 @@ public class GameCache : MonoBehaviour {
             Screen.SetResolution(GameAccountCahche.GetInstance().GameCacheInfo.width, GameAccountCahche.GetInstance().GameCacheInfo.height, true);
         }
         Application.targetFrameRate = 50;
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // Awake sets the instance itself, so a GameCache placed in a scene wins over one
         // GetInstance would create; Init must follow InitPath because loading builds paths from
         // Base.
