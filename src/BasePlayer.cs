@@ -69,11 +69,11 @@ public class BasePlayer : MonoBehaviour
 
         // RoleData is keyed by level starting at 1, so the default _CurLevel of 1 selects the
         // first row here.
-        RoleData level = GameCache.GetInstance().RoleData[_CurLevel];       //当前角色的数据
+        RoleData roleData = GameCache.GetInstance().RoleData[_CurLevel];       //当前角色的数据
 
-        transform.GetComponent<Rigidbody>().mass = level.Mass;      //根据数据更新体型
+        transform.GetComponent<Rigidbody>().mass = roleData.Mass;      //根据数据更新体型
 
-        transform.localScale = new Vector3(level.Size, level.Size, level.Size);
+        transform.localScale = new Vector3(roleData.Size, roleData.Size, roleData.Size);
 
         capsule = GetComponent<CapsuleCollider>();
     }
@@ -320,15 +320,15 @@ public class BasePlayer : MonoBehaviour
     /// </summary>
     protected virtual void SetSize()
     {
-        RoleData level = GameCache.GetInstance().RoleData[_CurLevel];
+        RoleData roleData = GameCache.GetInstance().RoleData[_CurLevel];
 
         // The body only ever grows: a level whose size is not larger leaves scale and mass
         // unchanged, though the effects are still rescaled.
-        if (level.Size > transform.localScale.x)
+        if (roleData.Size > transform.localScale.x)
         {
-            transform.GetComponent<Rigidbody>().mass = level.Mass;
+            transform.GetComponent<Rigidbody>().mass = roleData.Mass;
             // Scale eases over half a second while mass changes at once.
-            transform.DOScale(new Vector3(level.Size, level.Size, level.Size), 0.5f);
+            transform.DOScale(new Vector3(roleData.Size, roleData.Size, roleData.Size), 0.5f);
         }
 
         //重设尾巴特效大小

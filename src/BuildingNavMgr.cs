@@ -26,24 +26,24 @@ public class BuildingNavMgr : MonoBehaviour
     }
 
 
-    public void EatBuilding(GameObject gameObject)
+    public void EatBuilding(GameObject building)
     {
-        if (!buildingsNavDic.ContainsKey(gameObject))
+        if (!buildingsNavDic.ContainsKey(building))
         {
             D.LogError("不存在此建筑物");
             return;
         }
-        buildingsNavDic[gameObject].enabled = true;
-        DestroyImmediate(gameObject);
+        buildingsNavDic[building].enabled = true;
+        DestroyImmediate(building);
     }
-    public void BuildingMove(GameObject gameObject)
+    public void BuildingMove(GameObject building)
     {
-        if (!buildingsNavDic.ContainsKey(gameObject))
+        if (!buildingsNavDic.ContainsKey(building))
         {
             D.LogError("不存在此建筑物");
             return;
         }
-        gameObject.GetComponent<NavMeshSourceTag>().enabled = true;
-        buildingsNavDic[gameObject].enabled = true;
+        building.GetComponent<NavMeshSourceTag>().enabled = true;
+        buildingsNavDic[building].enabled = true;
     }
 }

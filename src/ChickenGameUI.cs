@@ -138,13 +138,13 @@ public class ChickenGameUI : MonoBehaviour
             }
         });
         // Assumes at least three participants; fewer would index past the end of the list.
-        string strno1_mes = (temp[0]._CurExp == 0 ? "0" : temp[0]._CurExp.ToString());
-        string strno2_mes = (temp[1]._CurExp == 0 ? "0" : temp[1]._CurExp.ToString());
-        string strno3_mes = (temp[2]._CurExp == 0 ? "0" : temp[2]._CurExp.ToString());
+        string score1 = (temp[0]._CurExp == 0 ? "0" : temp[0]._CurExp.ToString());
+        string score2 = (temp[1]._CurExp == 0 ? "0" : temp[1]._CurExp.ToString());
+        string score3 = (temp[2]._CurExp == 0 ? "0" : temp[2]._CurExp.ToString());
 
-        No1.text = "1." + strno1_mes + " pts " + temp[0]._CurName;
-        No2.text = "2." + strno2_mes + " pts " + temp[1]._CurName;
-        No3.text = "3." + strno3_mes + " pts " + temp[2]._CurName;
+        No1.text = "1." + score1 + " pts " + temp[0]._CurName;
+        No2.text = "2." + score2 + " pts " + temp[1]._CurName;
+        No3.text = "3." + score3 + " pts " + temp[2]._CurName;
         No1.color = temp[0].NameColor;
         No2.color = temp[1].NameColor;
         No3.color = temp[2].NameColor;
@@ -160,8 +160,8 @@ public class ChickenGameUI : MonoBehaviour
                 else
                 {
                     NoSelfObj.SetActive(true);
-                    string strno1 = (PlayerManage.GetInstance().MainPlayer._CurExp == 0 ? "0" : PlayerManage.GetInstance().MainPlayer._CurExp.ToString());
-                    NoSelf.text = (m + 1).ToString() + "." + strno1 + " pts " + PlayerManage.GetInstance().MainPlayer._CurName;
+                    string score = (PlayerManage.GetInstance().MainPlayer._CurExp == 0 ? "0" : PlayerManage.GetInstance().MainPlayer._CurExp.ToString());
+                    NoSelf.text = (m + 1).ToString() + "." + score + " pts " + PlayerManage.GetInstance().MainPlayer._CurName;
                     NoSelf.color = PlayerManage.GetInstance().MainPlayer.NameColor;
                 }
                 break;

@@ -190,11 +190,11 @@ public class ConstData
         byte br = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
         byte bg = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
         byte bb = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
-        byte cc = byte.Parse(hex.Substring(6, 2), NumberStyles.HexNumber);
+        byte ba = byte.Parse(hex.Substring(6, 2), NumberStyles.HexNumber);
         float r = br / 255f;
         float g = bg / 255f;
         float b = bb / 255f;
-        float a = cc / 255f;
+        float a = ba / 255f;
         return new Color(r, g, b, a);
     }
 
@@ -254,7 +254,7 @@ public class ConstData
     {
         // Needs at least three comma-separated numbers; any extras are ignored, and the decimal
         // point is '.' whatever the device's culture.
-        string[] str3 = str.Split(',');
-        return new Vector3(float.Parse(str3[0], CultureInfo.InvariantCulture), float.Parse(str3[1], CultureInfo.InvariantCulture), float.Parse(str3[2], CultureInfo.InvariantCulture));
+        string[] parts = str.Split(',');
+        return new Vector3(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
     }
 }

@@ -62,18 +62,18 @@ public class CreateGame : MonoBehaviour
 
         // 根据关卡加载随机初始位置
         int random = 0;
-        bool flag1 = true;
+        bool redraw = true;
         // Redraws until the index differs from last match's. With zero or one position the Count
         // check ends the loop at once; with several, two matches in a row never share a start
         // point.
-        while (flag1)
+        while (redraw)
         {
             // Range with ints excludes the upper bound, so a list of 3 gives 0, 1 or 2.
             random = UnityEngine.Random.Range(0, this.CurMapData.GetPosList().Count);
 
             if (OldPos != random || this.CurMapData.GetPosList().Count <= 1)
             {
-                flag1 = false;
+                redraw = false;
             }
         }
         OldPos = random;

@@ -13,7 +13,7 @@ public class ExpTipsUI : MonoBehaviour
         PlayerManage.Instance.MainPlayer.transform.Find(ConstData.HeadPath));
         transform.position = pos;
 
-        float form = 0, to = 0;
+        float duration = 0, to = 0;
         RectTransform rect = Exp.GetComponent<RectTransform>();
         if (isLevelUp)
         {
@@ -22,7 +22,7 @@ public class ExpTipsUI : MonoBehaviour
             rect.sizeDelta = new Vector2(460, 200);
             Exp.text = "Size Up！";
             Exp.color = new Color32(0xEE, 0xCF, 0x1B, 0xFF);
-            form = 1;
+            duration = 1;
             to = 0.4f;
             //播放变大提示音
             SoundManage.GetInstance().PlayerSound(gameObject, "LeverUp");
@@ -34,7 +34,7 @@ public class ExpTipsUI : MonoBehaviour
             rect.sizeDelta = new Vector2(645, 140);
             Exp.text = killStr + " +" + exp.ToString();
             Exp.color = killColor;
-            form = 1;
+            duration = 1;
             to = 0.8f;
         }
         else
@@ -43,13 +43,13 @@ public class ExpTipsUI : MonoBehaviour
             Exp.fontSize = 30;
             rect.sizeDelta = new Vector2(150, 70);
             Exp.text = "+" + exp.ToString();
-            form = 0.5f;
+            duration = 0.5f;
             to = 0.8f;
         }
 
-        // The tween runs PosY from 0 up to "to" over "form" seconds, so form is the duration and
-        // to the rise; level-up rises 0.4 in 1 second, then the pop-up destroys itself.
-        DOTween.To(() => PosY, (x) => PosY = x, to, form).onComplete=()=> 
+        // The tween runs PosY from 0 up to "to" over "duration" seconds;
+        // level-up rises 0.4 in 1 second, then the pop-up destroys itself.
+        DOTween.To(() => PosY, (x) => PosY = x, to, duration).onComplete=()=> 
         {
             Delete();
         };

@@ -30,11 +30,11 @@ public class Player : BasePlayer
     {
         // Only Kill tips are kill-streak messages; their order sets which message goes with
         // the first, second, and later kills.
-        foreach (TipsData VARIABLE in GameCache.GetInstance().TipsData.Values)
+        foreach (TipsData tips in GameCache.GetInstance().TipsData.Values)
         {
-            if (VARIABLE.Type == (int)ConstData.TipsTextType.Kill)
+            if (tips.Type == (int)ConstData.TipsTextType.Kill)
             {
-                KillTipsList.Add(VARIABLE.Desc);
+                KillTipsList.Add(tips.Desc);
             }
         }
 
@@ -177,20 +177,20 @@ public class Player : BasePlayer
         //获取四个检查碰撞盒碰撞到的所有对象，返回一个字典List，key = GameObject，value = 碰撞到的个数
         Dictionary<GameObject, int> TargetColliderList = GetAllColliderTarget();
         //遍历所有碰到的对象
-        foreach (GameObject VARIABLE in TargetColliderList.Keys)
+        foreach (GameObject target in TargetColliderList.Keys)
         {
             //第一次遍历
             if (MaxCount == 0)
             {
-                isEatObj = VARIABLE;//temp
-                MaxCount = TargetColliderList[VARIABLE];//等于 碰到对象个数（ value值）
+                isEatObj = target;//temp
+                MaxCount = TargetColliderList[target];//等于 碰到对象个数（ value值）
             }
             else
             {
-                if (TargetColliderList[VARIABLE] > MaxCount)
+                if (TargetColliderList[target] > MaxCount)
                 {
-                    MaxCount = TargetColliderList[VARIABLE];
-                    isEatObj = VARIABLE;
+                    MaxCount = TargetColliderList[target];
+                    isEatObj = target;
                 }
             }
         }
@@ -419,23 +419,23 @@ public class Player : BasePlayer
 
             for (int j = 0; j < col.Length; j++)
             {
-                GameObject ee = col[j].gameObject;
-                ModelInfo info = ee.GetComponent<ModelInfo>(); // 如果有 info 说明ee不是 玩家
+                GameObject hitObj = col[j].gameObject;
+                ModelInfo info = hitObj.GetComponent<ModelInfo>(); // 如果有 info 说明hitObj不是 玩家
                 if (info)
                 {
                     // Objects flagged as not edible are never counted, so they neither block nor
                     // bounce the player through this check.
                     if (info.IsEat)
                     {
-                        if (isEatObj.ContainsKey(ee)) // 是否包含 吃的对象键值
+                        if (isEatObj.ContainsKey(hitObj)) // 是否包含 吃的对象键值
                         {
                             // Counts how many eat boxes overlap the same object; the caller
                             // compares this to the 2/3 threshold.
-                            isEatObj[ee]++;
+                            isEatObj[hitObj]++;
                         }
                         else
                         {
-                            isEatObj.Add(ee, 1);
+                            isEatObj.Add(hitObj, 1);
                         }
                     }
                 }
@@ -444,30 +444,30 @@ public class Player : BasePlayer
                     for (int k = 0; k < PlayerManage.GetInstance().OtherPlayerList.Count; k++)
                     {
                         BasePlayer otherPlayer = PlayerManage.GetInstance().OtherPlayerList[k];
-                        if (otherPlayer && ee == otherPlayer.gameObject) // 检查碰撞盒子 所有对象中 是否含有 玩家
+                        if (otherPlayer && hitObj == otherPlayer.gameObject) // 检查碰撞盒子 所有对象中 是否含有 玩家
                         {
-                            if (isEatObj.ContainsKey(ee))
+                            if (isEatObj.ContainsKey(hitObj))
                             {
-                                isEatObj[ee]++;
+                                isEatObj[hitObj]++;
                             }
                             else
                             {
-                                isEatObj.Add(ee, 1);
+                                isEatObj.Add(hitObj, 1);
                             }
                             break;
                         }
                     }
                     for (int k = 0; k < AirWallParent.transform.childCount; k++)
                     {
-                        if (ee == AirWallParent.transform.GetChild(k).gameObject && ee.tag == "AirWall")
+                        if (hitObj == AirWallParent.transform.GetChild(k).gameObject && hitObj.tag == "AirWall")
                         {
-                            if (isEatObj.ContainsKey(ee))
+                            if (isEatObj.ContainsKey(hitObj))
                             {
-                                isEatObj[ee]++;
+                                isEatObj[hitObj]++;
                             }
                             else
                             {
-                                isEatObj.Add(ee, 1);
+                                isEatObj.Add(hitObj, 1);
                             }
                             break;
                         }

@@ -41,10 +41,10 @@ public class PlayerControl : MonoBehaviour
         PlayerR = this.gameObject.GetComponent<Rigidbody>();
         camer = Camera.main.gameObject;
         //让角色朝向与相机的朝向一致
-        Vector3 CameraPos = CreateGame.Instance.CurStartPosData.GetCameraRotation();
-        Vector3 MainPlayerPos = transform.GetChild(0).rotation.eulerAngles;
-        MainPlayerPos.y = CameraPos.y;
-        transform.GetChild(0).rotation = Quaternion.Euler(MainPlayerPos);
+        Vector3 cameraRotation = CreateGame.Instance.CurStartPosData.GetCameraRotation();
+        Vector3 modelRotation = transform.GetChild(0).rotation.eulerAngles;
+        modelRotation.y = cameraRotation.y;
+        transform.GetChild(0).rotation = Quaternion.Euler(modelRotation);
 
         // Level 1 speed is set before the main player's level-up event is hooked up in Start.
         LevelUp(1);

@@ -83,10 +83,10 @@ public class PlayerManage : MonoBehaviour
 
     public void InitOtherPlayer()
     {
-        List<int> count = new List<int>(nameColors.Count);
+        List<int> unusedColors = new List<int>(nameColors.Count);
         for (int i = 0; i < nameColors.Count; i++)
         {
-            count.Add(i);
+            unusedColors.Add(i);
         }
         // Resets the shared bot counter before a fresh batch of bots is created.
         OtherPlayer.index = 0;
@@ -109,20 +109,20 @@ public class PlayerManage : MonoBehaviour
 
 
         // Each key is a bot AI type and its value is how many bots of that type to spawn; every
-        // bot takes one colour out of count.
+        // bot takes one colour out of unusedColors.
         foreach (var temp in gradeAITypeRatio.Keys)
         {
             for (int i = 0; i < gradeAITypeRatio[temp]; i++)
             {
-                // count holds colour indexes still unused, so total bots must not exceed the
+                // unusedColors holds colour indexes still unused, so total bots must not exceed the
                 // number of name colours or Range(0, 0) yields an empty-list index.
-                int curIndex = count[UnityEngine.Random.Range(0, count.Count)];
+                int curIndex = unusedColors[UnityEngine.Random.Range(0, unusedColors.Count)];
                 // 避免机器人重复颜色
                 while (GameCache.GetInstance().NameColorData[curIndex + 1].NameColor == GameCache.GetInstance().SkinData[GameAccountCahche.GetInstance().GameCacheInfo.CurSkin].NameColor)
                 {
-                    curIndex = count[UnityEngine.Random.Range(0, count.Count)];
+                    curIndex = unusedColors[UnityEngine.Random.Range(0, unusedColors.Count)];
                 }
-                count.Remove(curIndex);
+                unusedColors.Remove(curIndex);
                 // Range with ints excludes the upper bound, so one past GetLastModelId lets the
                 // last model be chosen.
                 int model = UnityEngine.Random.Range(ConstData.RoleStartID, GetLastModelId() + 1);

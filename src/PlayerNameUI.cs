@@ -41,11 +41,11 @@ public class PlayerNameUI : MonoBehaviour
                 }
             }
             
-            int r=UnityEngine.Random.Range((GameAccountCahche.GetInstance().GameCacheInfo.CurGrading-randomLevel)<1?1:GameAccountCahche.GetInstance().GameCacheInfo.CurGrading-randomLevel,(GameAccountCahche.GetInstance().GameCacheInfo.CurGrading + randomLevel) > GameCache.GetInstance().GradeData.Count ? GameCache.GetInstance().GradeData.Count+1 : GameAccountCahche.GetInstance().GameCacheInfo.CurGrading+randomLevel+1);
+            int grading=UnityEngine.Random.Range((GameAccountCahche.GetInstance().GameCacheInfo.CurGrading-randomLevel)<1?1:GameAccountCahche.GetInstance().GameCacheInfo.CurGrading-randomLevel,(GameAccountCahche.GetInstance().GameCacheInfo.CurGrading + randomLevel) > GameCache.GetInstance().GradeData.Count ? GameCache.GetInstance().GradeData.Count+1 : GameAccountCahche.GetInstance().GameCacheInfo.CurGrading+randomLevel+1);
             
-            BackGround.sprite = Resources.Load(GameCache.GetInstance().GradeData[r].Resource, typeof(Sprite)) as Sprite;
+            BackGround.sprite = Resources.Load(GameCache.GetInstance().GradeData[grading].Resource, typeof(Sprite)) as Sprite;
             
-            Target.GetComponent<BasePlayer>().Grading = r;
+            Target.GetComponent<BasePlayer>().Grading = grading;
         }
         PlayerName.color=Target.GetComponent<BasePlayer>().NameColor;
         PlayerName.text = Target.GetComponent<BasePlayer>()._CurName;

@@ -125,7 +125,7 @@ public class SetUI : MonoBehaviour
         }
     }
 
-    bool JudgeHaveApp(string pageName)
+    bool JudgeHaveApp(string packageName)
     {
         AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
@@ -137,7 +137,7 @@ public class SetUI : MonoBehaviour
         {
             AndroidJavaObject appinfo = appList.Call<AndroidJavaObject>("get", i);
             string package = appinfo.Get<string>("packageName");
-            if (package.CompareTo(pageName) == 0)
+            if (package.CompareTo(packageName) == 0)
             {
                 return true;
             }

@@ -436,9 +436,9 @@ public class StartUI : MonoBehaviour
         }
         if (Input.GetMouseButton(0))
         {
-            //第二步，通过次摄像机把鼠标位置转成世界坐标+设置最大距离
+            //通过次摄像机把鼠标位置转成世界坐标+设置最大距离
             Vector3 worldPos = UICamera.ScreenToWorldPoint(Input.mousePosition);
-            //第三步，声明一个射线，原点是世界坐标点，方向是往前方穿透
+            //声明一个射线，原点是世界坐标点，方向是往前方穿透
             Ray ray = new Ray(worldPos, Vector3.forward);
             RaycastHit[] hits = Physics.RaycastAll(ray, 1000f, LayerMask.GetMask("UI"));
             bool isInUI = false;
@@ -556,15 +556,15 @@ public class StartUI : MonoBehaviour
         switch (CreateGame.GameMode)
         {
             case ConstData.GameMode.Solo:
-                OnSoloBtnClick();
+                EnterMatch();
                 break;
             case ConstData.GameMode.Normal:
                 CreateGame.Instance.CreateOtherPlayer();
-                OnSoloBtnClick();
+                EnterMatch();
                 break;
             case ConstData.GameMode.Chicken:
                 CreateGame.Instance.CreateOtherPlayer();
-                OnSoloBtnClick();
+                EnterMatch();
                 break;
             default:
                 break;
@@ -623,7 +623,7 @@ public class StartUI : MonoBehaviour
         }
     }
 
-    void OnSoloBtnClick()
+    void EnterMatch()
     {
         if(_PlayerName.text != OldName && _PlayerName.text != string.Empty)
         {

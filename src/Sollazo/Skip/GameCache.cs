@@ -184,11 +184,11 @@ public class GameCache : MonoBehaviour {
             IDictionary handle = item.handle;
 
             string path = Base.GetStreamingAssetsFullPath(fileName);
-            WWW url = new WWW(path);
-            yield return url;
+            WWW www = new WWW(path);
+            yield return www;
             string json;
             try {
-                json = url.text;
+                json = www.text;
                 JsonData jsonData = JsonMapper.ToObject(json);
                 for (int i = 0, l = jsonData.Count; i != l; i++) {
                     object newObj = Activator.CreateInstance(item.type);
@@ -198,15 +198,15 @@ public class GameCache : MonoBehaviour {
                         // Keys are matched to public instance properties, not fields; a key with
                         // no matching property is ignored, and a bad value only logs and leaves
                         // the default.
-                        var field = newObj.GetType().GetProperty(key.Trim(),
+                        var property = newObj.GetType().GetProperty(key.Trim(),
                             System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
-                        if (field == null) continue;
+                        if (property == null) continue;
                         try {
-                            field.SetValue(newObj, Base.ParseJsonValue(field.PropertyType, data[key]), null);
+                            property.SetValue(newObj, Base.ParseJsonValue(property.PropertyType, data[key]), null);
                         }
                         catch (Exception e) {
                             D.Log("exception : " + e);
-                            D.LogError("数据表 " + item.type + " 数据类型错误，字段名字为 : " + field.Name + ",字段值为：" + data[key] + ",应该是这种类型：" + field.PropertyType);
+                            D.LogError("数据表 " + item.type + " 数据类型错误，字段名字为 : " + property.Name + ",字段值为：" + data[key] + ",应该是这种类型：" + property.PropertyType);
 
                         }
 
@@ -216,14 +216,14 @@ public class GameCache : MonoBehaviour {
                     int id = Convert.ToInt32(data["id"].ToString());
                     handle.Add(id, newObj);
                 }
-                url.Dispose();
+                www.Dispose();
                 // Index only advances when a whole table parses; one bad row throws out of the
                 // loop, the table is skipped, and IsFinshLoadConfig never reports done.
                 LoadSystemFile.GetInstance().Index++;
                 D.Log("加载本地数据 [ " + fileName + " ] 完成");
             }
             catch (Exception ex) {
-                url.Dispose();
+                www.Dispose();
                 D.Log("数据表[" + fileName + "]id未小写或不包含该字段");
                 D.LogError(path + "\t" + ex.ToString());
             }
@@ -644,28 +644,28 @@ public class LoadSystemFile : HS.Base.HS_SingletonGameObject<LoadSystemFile> {
     }
 
     private void Load(object files) {
-        IEnumerable gameObjects = (IEnumerable)files;
-        foreach (object go in gameObjects) {
-            GameCache.LocalDataInitItem item = (GameCache.LocalDataInitItem)go;
+        IEnumerable items = (IEnumerable)files;
+        foreach (object entry in items) {
+            GameCache.LocalDataInitItem item = (GameCache.LocalDataInitItem)entry;
             string path = _RootPath + item.url;
             D.Log(path);
             // Runs on a worker thread, so it must not touch Unity objects; the root path is joined
             // with no separator, unlike the streaming path.
-            string context = File.ReadAllText(path);
-            JsonData jsonData = JsonMapper.ToObject(context);
+            string json = File.ReadAllText(path);
+            JsonData jsonData = JsonMapper.ToObject(json);
             for (int i = 0, l = jsonData.Count; i < l; i++) {
                 object newObj = Activator.CreateInstance(item.type);
                 JsonData data = jsonData[i];
                 var keys = data.Keys;
                 foreach (string key in keys) {
-                    var field = newObj.GetType().GetProperty(key.Trim(), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
-                    if (field == null) continue;
+                    var property = newObj.GetType().GetProperty(key.Trim(), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+                    if (property == null) continue;
                     try {
-                        field.SetValue(newObj, ParseJsonValue(field.PropertyType, data[key]), null);
+                        property.SetValue(newObj, ParseJsonValue(property.PropertyType, data[key]), null);
                     }
                     catch (Exception e) {
                         D.Log("exception : " + e);
-                        D.LogError("数据表 " + item.type + " 数据类型错误，字段名字为 : " + field.Name + ",字段值为：" + data[key] + ",应该是这种类型：" + field.PropertyType);
+                        D.LogError("数据表 " + item.type + " 数据类型错误，字段名字为 : " + property.Name + ",字段值为：" + data[key] + ",应该是这种类型：" + property.PropertyType);
                     }
                 }
                 int id = Convert.ToInt32(data["id"].ToString().Trim());
