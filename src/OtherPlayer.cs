@@ -257,15 +257,15 @@ public class OtherPlayer : BasePlayer
 
         // The search area is a square of side 2 × AIRadius around the centre point on the x and z
         // axes.
-        Vector2 radius = new Vector2(birthpos.x - CreateGame.Instance.CurStartPosData.AIRadius, birthpos.z - CreateGame.Instance.CurStartPosData.AIRadius);    //构造计算点
-        Vector2 maxradius = new Vector2(birthpos.x + CreateGame.Instance.CurStartPosData.AIRadius, birthpos.z + CreateGame.Instance.CurStartPosData.AIRadius);
+        Vector2 minCorner = new Vector2(birthpos.x - CreateGame.Instance.CurStartPosData.AIRadius, birthpos.z - CreateGame.Instance.CurStartPosData.AIRadius);    //构造计算点
+        Vector2 maxCorner = new Vector2(birthpos.x + CreateGame.Instance.CurStartPosData.AIRadius, birthpos.z + CreateGame.Instance.CurStartPosData.AIRadius);
 
         // The loop only ends once a valid spot is found, so a spawn area with no free ground never
         // returns.
         while (true)
         {
-            float x = UnityEngine.Random.Range(radius.x, maxradius.x);
-            float z = UnityEngine.Random.Range(radius.y, maxradius.y);
+            float x = UnityEngine.Random.Range(minCorner.x, maxCorner.x);
+            float z = UnityEngine.Random.Range(minCorner.y, maxCorner.y);
 
             //发射ray射线 检查是否碰到地板
             Vector3 tempPos = new Vector3(x, birthpos.y + 200, z);

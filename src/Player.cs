@@ -50,10 +50,10 @@ public class Player : BasePlayer
         rebornPos = new List<Vector3>();
         // An empty RebornPosition yields one empty segment, so the list still gets one entry from
         // Str2Vector3 of an empty string.
-        string[] tenPos = GameCache.GetInstance().MapData[GameAccountCahche.GetInstance().GameCacheInfo.CurMapId].RebornPosition.Split('|');
-        for (int i = 0; i < tenPos.Length; i++)
+        string[] rebornPosTexts = GameCache.GetInstance().MapData[GameAccountCahche.GetInstance().GameCacheInfo.CurMapId].RebornPosition.Split('|');
+        for (int i = 0; i < rebornPosTexts.Length; i++)
         {
-            rebornPos.Add(ConstData.Str2Vector3(tenPos[i]));
+            rebornPos.Add(ConstData.Str2Vector3(rebornPosTexts[i]));
         }
     }
     public override void Init(ModelData modelData, Color color)
@@ -100,11 +100,11 @@ public class Player : BasePlayer
         // Non-positive ids (no default found) are dropped before applying appearance; with all
         // three dropped, appearance is left untouched.
         List<int> rList = new List<int>();
-        foreach (int _int in EquipSkinID)
+        foreach (int id in EquipSkinID)
         {
-            if (_int <= 0)
+            if (id <= 0)
             {
-                rList.Add(_int);
+                rList.Add(id);
             }
         }
 
